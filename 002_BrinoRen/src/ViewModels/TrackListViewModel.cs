@@ -1,0 +1,286 @@
+using Newtonsoft.Json;
+using System;
+using System.Net.Http;
+using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
+using System.Windows.Input;
+using Xamarin.Forms;
+using System.Collections.ObjectModel;
+using BrinoRen.Models.GetTraveler;
+using BrinoRen.Services.GetTraveler;
+using BrinoRen.Helpers;
+using Microsoft.AppCenter;
+using Microsoft.AppCenter.Analytics;
+using Microsoft.AppCenter.Crashes;
+using BrinoRen.Models.GetGPSPassword;
+using BrinoRen.Services.GetGPSPassword;
+using BrinoRen.ViewModels.Base;
+
+namespace BrinoRen.ViewModels
+{
+    public class TrackListViewModel : ViewModelBase
+    {
+        private const string Url_GetData = "http://203.0.113.10/webInterface/Handler.ashx?Method=GetVehicleData&userName=demouser";
+        private string SystemNo;
+        private string Password;
+        private string Url_Login;
+        private string Latitude;
+        private string Longitude;
+        private readonly HttpClient _client = new HttpClient();
+        private ObservableCollection<TravelerInfo> _TravelerTripList;
+        private ObservableCollection<TrackViewModel.PastTravelerData> _TravelerReturnItemList;
+        private ObservableCollection<ReturnGPSPassword> _ReturnGPSPassworInfo;
+        private bool _isLostConnection;
+        private Traveler _tList;
+        private GPSPasswordInfo _gpspassword;
+        private IGetTravelerService _getTravelerService;
+        private IGetGPSPasswordService _getGPSPasswordService;
+        private TravelerInfo _selectedTrip;
+        public string TripVehicleNo;
+        private string Res;
+        private string Desc;
+
+        public TrackListViewModel(IGetTravelerService getTravelerService, IGetGPSPasswordService getGPSPasswordService)
+        {
+            _getTravelerService = getTravelerService;
+            _getGPSPasswordService = getGPSPasswordService;
+        }
+
+        public ObservableCollection<TravelerInfo> TravelerTripList
+        {
+            get => _TravelerTripList;
+            set
+            {
+                _TravelerTripList = value;
+                RaisePropertyChanged(() => TravelerTripList);
+            }
+        }
+
+        public ObservableCollection<TrackViewModel.PastTravelerData> TravelerReturnItemList
+        {
+            get => _TravelerReturnItemList;
+            set
+            {
+                _TravelerReturnItemList = value;
+                RaisePropertyChanged(() => TravelerReturnItemList);
+            }
+        }
+
+        public ObservableCollection<ReturnGPSPassword> ReturnGPSPassworInfo
+        {
+            get => _ReturnGPSPassworInfo;
+            set
+            {
+                _ReturnGPSPassworInfo = value;
+                RaisePropertyChanged(() => ReturnGPSPassworInfo);
+            }
+        }
+
+        public bool IsLostConnection
+        {
+            get => _isLostConnection;
+            set
+            {
+                _isLostConnection = value;
+                RaisePropertyChanged(() => IsLostConnection);
+            }
+        }
+
+        public TravelerInfo SelectedTrip
+        {
+            get => _selectedTrip;
+            set
+            {
+                _selectedTrip = value;
+                RaisePropertyChanged(() => SelectedTrip);
+            }
+        }
+
+        public Traveler Traveler
+        {
+            get => _tList;
+            set
+            {
+                _tList = value;
+                RaisePropertyChanged(() => Traveler);
+            }
+        }
+
+        public GPSPasswordInfo GPSPassword
+        {
+            get => _gpspassword;
+            set
+            {
+                _gpspassword = value;
+                RaisePropertyChanged(() => GPSPassword);
+            }
+        }
+
+        public class ReturnGPSPassword
+        {
+            public string GPSPassword { get; set; }
+        }
+
+        public class gpsPasswordObject
+        {
+            public string Res { get; set; }
+            public string Desc { get; set; }
+        }
+
+        private async Task ExtractError(string errorCode, string errorMsg)
+        {
+            switch (errorCode)
+            {
+                case "1":
+                    // Unknow error
+                    await DialogService.ShowAlertAsync(Resx.AppResources.ErrorUnknown, Resx.AppResources.ErrorHeader, Resx.AppResources.ErrorOk);
+                    IsLostConnection = true;
+                    break;
+                case "2":
+                    // Unauthorized service
+                    await DialogService.ShowAlertAsync(Resx.AppResources.ErrorAuthorized, Resx.AppResources.ErrorHeader, Resx.AppResources.ErrorOk);
+                    IsLostConnection = true;
+                    break;
+                case "5":
+                    // Maximum number of service hits reached
+                    await DialogService.ShowAlertAsync(Resx.AppResources.ErrorRequestExceed, Resx.AppResources.ErrorHeader, Resx.AppResources.ErrorOk);
+                    IsLostConnection = true;
+                    break;
+                case null:
+                    // Server down
+                    await DialogService.ShowAlertAsync(Resx.AppResources.ErrorLostConnectionToServer, Resx.AppResources.ErrorHeader, Resx.AppResources.ErrorOk);
+                    IsLostConnection = true;
+                    break;
+            }
+        }
+
+        public ICommand RefreshCommand => new Command(async () => await Refresh());
+
+        public ICommand NextCommand => new Command(async () => await ToNextPage());
+
+        public override async Task InitializeAsync(object navigationData)
+        {
+            if (navigationData is ObservableCollection<TrackViewModel.PastTravelerData>)
+            {
+                var returnRuno = (ObservableCollection<TrackViewModel.PastTravelerData>)(navigationData);
+                TravelerReturnItemList = returnRuno;
+                await Refresh();
+            }
+        }
+
+        private async Task Refresh()
+        {
+            IsBusy = true;
+            TravelerTripList = new ObservableCollection<TravelerInfo>();
+            IsLostConnection = false;
+
+            if (DependencyService.Get<ICheckConnection>().CheckConnectivity())
+            {
+                //Vehicle
+                var result = await _getTravelerService.GetTravelerAsync(
+                    TravelerReturnItemList[0].Name,
+                    TravelerReturnItemList[0].PNo,
+                    TravelerReturnItemList[0].DepartDate);
+
+                if (result.Status == "0")//Vehicle
+                {
+                    foreach (var item in result.VehiclesNoList)
+                    {
+                        TravelerTripList.Add(item);
+                    }
+                }
+                else
+                {
+                    await ExtractError(result.Status, result.Message);
+                }
+
+                //GPSPassword
+                var gpspassword = await _getGPSPasswordService.GetGPSPasswordAsync();
+
+                if (gpspassword.Status == "0")//GPSPassword
+                {
+                    Password = gpspassword.GPSPassword;
+                    Url_Login = "http://203.0.113.10/webInterface/Handler.ashx?Method=UserLogin&userName=demouser&password=" + Password + "&systemLang=en-us";
+
+                    var responseMsg = await _client.GetStringAsync(Url_Login); //Send Url
+
+                    var JObjobject = JsonConvert.DeserializeObject<gpsPasswordObject>(responseMsg); //Catch Obj
+                    Res = JObjobject.Res;
+                    Desc = JObjobject.Desc;
+
+
+                    if (Res == "false")
+                    {
+                        await DialogService.ShowAlertAsync(Resx.AppResources.WarningInvalidGPSPassword, Resx.AppResources.WarningHeader, Resx.AppResources.WarningOk);
+                        IsLostConnection = true;
+                    }
+                }
+                else
+                {
+                    await ExtractError(gpspassword.Status, gpspassword.Message);
+                }
+            }
+            else
+            {
+                IsLostConnection = true;
+                await DialogService.ShowAlertAsync(Resx.AppResources.WarningNoConnection, Resx.AppResources.WarningHeader, Resx.AppResources.WarningOk);
+            }
+
+            IsBusy = false;
+        }
+
+        private async Task ToNextPage()
+        {
+            if (IsBusy) return;
+            IsBusy = true;
+
+            if (DependencyService.Get<ICheckConnection>().CheckConnectivity())
+            {
+                //Get Vehicle NO
+                TripVehicleNo = SelectedTrip.VehicleRegNo;
+
+                var responseMsg = await _client.GetStringAsync(Url_Login); //Login
+                var responseMsg2 = await _client.GetStringAsync(Url_GetData); // GetDateInfo
+
+                SystemNo = null;
+                var JObj = JsonConvert.DeserializeObject<TrackObject2>(responseMsg2);
+                foreach (var item in JObj.Result)
+                {
+                    foreach (var items in item.Vehicles)
+                    {
+                        if (TripVehicleNo == items.VehNoF.Substring(0, 7))
+                        {
+                            SystemNo = items.SystemNo;
+                            break;
+                        }
+                    }
+                }
+
+                if (SystemNo != null)
+                {
+                    var GetDataUrl = "http://203.0.113.10/webInterface/Handler.ashx?Method=GetVehicleLocation&systemNo=" + SystemNo;
+
+                    var responseMsg3 = await _client.GetStringAsync(GetDataUrl);//SystemNo
+
+                    var JObj1 = JsonConvert.DeserializeObject<TrackViewModel.TrackObject>(responseMsg3);
+
+                    Latitude = JObj1.Result[0].Latitude;
+                    Longitude = JObj1.Result[0].Longitude;
+
+                    Device.OpenUri(new Uri("https://www.google.com/maps/search/?api=1&query=" + Latitude + "," + Longitude));
+                }
+                else
+                {
+                    await DialogService.ShowAlertAsync(Resx.AppResources.WarningVeNoFound, Resx.AppResources.WarningHeader, Resx.AppResources.WarningOk);
+                }
+
+            }
+            else
+            {
+                IsLostConnection = true;
+            }
+
+            IsBusy = false;
+        }
+    }
+}

@@ -1,0 +1,39 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using BrinoRen.Controls;
+using BrinoRen.Views.Templates;
+
+namespace BrinoRen.Views
+{
+    public partial class PurchaseTripView : ContentPage
+	{
+		private DataTemplate CreateFirstTripItemTemplate()
+		{
+			// The factory runs once per cell, so each row gets its own layout instance.
+			return new DataTemplate(() => new CustomViewCell
+			{
+				SelectedBackgroundColor = GetPrimaryColor(),
+				View = new TripItemTemplate()
+			});
+		}
+
+		private DataTemplate CreateSecondTripItemTemplate()
+		{
+			return new DataTemplate(() => new CustomViewCell
+			{
+				SelectedBackgroundColor = GetPrimaryColor(),
+				View = new TripItemTemplate()
+			});
+		}
+
+		private Color GetPrimaryColor()
+		{
+			// The page's own resources take precedence; falling back to application resources
+			// throws if the key is absent there too.
+			if (Resources != null && Resources.TryGetValue("PrimaryColor", out var color))
+				return (Color)color;
+
+			return (Color)Application.Current.Resources["PrimaryColor"];
+		}
+	}
+}

@@ -1,0 +1,15 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace BrinoRen.Views
+{
+	[XamlCompilation(XamlCompilationOptions.Compile)]
+	public partial class TrackView : ContentPage
+	{
+		public TrackView()
+		{
+			// Loads the XAML layout; named elements stay null until this runs.
+			InitializeComponent();
+		}
+	}
+}
