@@ -2,6 +2,7 @@ using Autofac;
 using Com.OneSignal;
 using Com.OneSignal.Abstractions;
 using System;
+using System.Globalization;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Threading.Tasks;
@@ -10,12 +11,9 @@ using Xamarin.Forms.Xaml;
 using BrinoRen.Data;
 using BrinoRen.Helpers;
 using BrinoRen.Models;
-using BrinoRen.Models.parameters;
+using BrinoRen.Resx;
 using BrinoRen.Services;
 using BrinoRen.Services.Dialog;
-using BrinoRen.Services.Season;
-using BrinoRen.Services.SQLite;
-using BrinoRen.Services.User;
 using BrinoRen.Views;
 using BrinoRen.ViewModels.Base;
 using Microsoft.AppCenter;
@@ -82,13 +80,16 @@ namespace BrinoRen
                 Current.Properties["currentLanguage"] = "en";
                 
             }
+            AppResources.Culture = new CultureInfo((string)Current.Properties["currentLanguage"]);
         }
 
         public async Task ReloadApp(string language)
         {
             await Task.Delay(500);
-            // The new language is stored only after the half-second delay.
+            // The new language is stored only after the half-second delay; the XAML texts read it
+            // from Properties and the code's strings from AppResources.Culture.
             Current.Properties["currentLanguage"] = language;
+            AppResources.Culture = new CultureInfo(language);
         }
 
 

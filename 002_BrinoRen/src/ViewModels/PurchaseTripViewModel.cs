@@ -5,14 +5,12 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using BrinoRen.Helpers;
 using BrinoRen.Models.GetTripList;
-using BrinoRen.Models.Line;
 using BrinoRen.Models.PurchaseItem;
 using BrinoRen.Resx;
 using BrinoRen.Services;
 using BrinoRen.Services.GetTripList;
 using BrinoRen.ViewModels.Base;
 using BrinoRen.Views;
-using BrinoRen.Views.PurchaseUIs;
 using Xamarin.Forms;
 using System.Globalization;
 

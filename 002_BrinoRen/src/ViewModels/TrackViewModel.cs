@@ -4,33 +4,19 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Xamarin.Forms;
 using BrinoRen.Helpers;
-using BrinoRen.Models.Package;
 using Newtonsoft.Json;
 using System.Net.Http;
 using BrinoRen.Resx;
 using BrinoRen.ViewModels.Base;
 using System.Collections.ObjectModel;
-using BrinoRen.Models.Pubtran;
-using BrinoRen.Models.Route;
 using System.Globalization;
-using static BrinoRen.ViewModels.BannerViewModel;
-using BrinoRen.Services.Banner;
-using BrinoRen.Models.Banner;
-using BrinoRen.Services.HomeData;
 using BrinoRen.Validations;
-using BrinoRen.Models.GetMemberByMobile;
-using BrinoRen.Services.GetMemberByMobile;
 using Plugin.Settings;
-using BrinoRen.Services.Post_RemoteValidate;
 using BrinoRen.Services.GetTraveler;
 using BrinoRen.Models.GetTraveler;
-using BrinoRen.Services.ShiftMessage;
-using BrinoRen.Models.ShiftMessage;
 using BrinoRen.Models.GetLocationList;
 using BrinoRen.Services.GetLocationList;
 using static BrinoRen.ViewModels.TrackViewModel;
-using BrinoRen.Services.PackDeliverTrack;
-using BrinoRen.Models.GetDate;
 
 namespace BrinoRen.ViewModels
 {

@@ -1,6 +1,6 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using BrinoRen.Models.CompanyProfiles;
+using BrinoRen.Models.CompanyProfile;
 using BrinoRen.ViewModels;
 using System.Collections.Generic;
 

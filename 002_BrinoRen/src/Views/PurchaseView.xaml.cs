@@ -12,6 +12,7 @@ namespace BrinoRen.Views
         public PurchaseView()
         {
             InitializeComponent();
+            InfantListView.ItemTemplate = CreateInfantItemTemplate();
         }
 
         protected override void OnAppearing()

@@ -1,0 +1,8 @@
+using Xamarin.Forms;
+
+namespace BrinoRen.Controls
+{
+    public class CustomLabel : Label
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace BrinoRen.Exceptions
+{
+    public class ServiceAuthenticationException : Exception
+    {
+        public ServiceAuthenticationException(string content) : base(content)
+        {
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace BrinoRen.Helpers
+{
+    public interface IFileHelper
+    {
+        string GetLocalFilePath(string filename);
+    }
+}

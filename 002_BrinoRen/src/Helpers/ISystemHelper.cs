@@ -1,0 +1,8 @@
+namespace BrinoRen.Helpers
+{
+    public interface ISystemHelper
+    {
+        string GetDefaultSystemFont();
+        string GetTemporaryDirectory();
+    }
+}

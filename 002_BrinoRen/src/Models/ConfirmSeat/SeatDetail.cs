@@ -1,0 +1,7 @@
+namespace BrinoRen.Models.ConfirmSeat
+{
+    public class SeatDetail
+    {
+        public string SeatTicketNo { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+using System.Threading.Tasks;
+
+namespace BrinoRen.Services.GetLocationList
+{
+    public interface IGetLocationListService
+    {
+        Task<Models.GetLocationList.LocationList> GetLocationListAsync();
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace BrinoRen.Services.OpenUrl
+{
+    public interface IOpenUrlService
+    {
+        void OpenUrl(string url);
+    }
+}
