@@ -1,0 +1,173 @@
+// Stand-in for Android.App of Xamarin.Android (not served on NuGet): headless activities, services,
+// notifications (printed as NOTIFY lines and kept) and alarms (kept, for the caller to fire).
+using System;
+using System.Collections.Generic;
+using Android.Content;
+using Android.OS;
+
+namespace Android.App
+{
+    public enum Result { Canceled = 0, FirstUser = 1, Ok = -1 }
+
+    public class Activity : Context
+    {
+        protected virtual void OnCreate(Bundle savedInstanceState) { }
+
+        protected virtual void OnActivityResult(int requestCode, Result resultCode, Intent data) { }
+
+        // The last activity started for a result; it answers through DispatchActivityResult.
+        public Intent ResultIntent { get; private set; }
+        public int ResultRequestCode { get; private set; }
+
+        public virtual void StartActivityForResult(Intent intent, int requestCode)
+        {
+            ResultIntent = intent;
+            ResultRequestCode = requestCode;
+        }
+
+        // What Android does when the activity started for a result finishes.
+        public void DispatchActivityResult(int requestCode, Result resultCode, Intent data) => OnActivityResult(requestCode, resultCode, data);
+    }
+
+    public enum StartCommandFlags { Redelivery = 1, Retry = 2 }
+    public enum StartCommandResult { NotSticky = 2, Sticky = 1, RedeliverIntent = 3 }
+
+    public abstract class Service : Context
+    {
+        public virtual void OnCreate() { }
+        public virtual StartCommandResult OnStartCommand(Intent intent, StartCommandFlags flags, int startId) => StartCommandResult.Sticky;
+        public abstract IBinder OnBind(Intent intent);
+    }
+
+    public enum NotificationVisibility { Secret = -1, Private = 0, Public = 1 }
+
+    [Flags]
+    public enum NotificationDefaults { Sound = 1, Vibrate = 2, Lights = 4, All = -1 }
+
+    public class Notification : Java.Lang.Object
+    {
+        public const string ExtraTitle = "android.title";
+        public const string ExtraText = "android.text";
+        public const string ExtraBigText = "android.bigText";
+        public const string ExtraSummaryText = "android.summaryText";
+
+        public Bundle Extras { get; } = new Bundle();
+        public int Icon { get; private set; }
+        public string Category { get; private set; }
+        public NotificationVisibility Visibility { get; private set; }
+
+        public abstract class Style : Java.Lang.Object
+        {
+            internal abstract void Apply(Bundle extras);
+        }
+
+        public class BigTextStyle : Style
+        {
+            string bigText, summary;
+            public BigTextStyle BigText(string cs) { bigText = cs; return this; }
+            public BigTextStyle SetSummaryText(string cs) { summary = cs; return this; }
+            internal override void Apply(Bundle extras)
+            {
+                extras.PutString(ExtraBigText, bigText);
+                extras.PutString(ExtraSummaryText, summary);
+            }
+        }
+
+        public class Builder : Java.Lang.Object
+        {
+            readonly Notification n = new Notification();
+            Style style;
+
+            public Builder(Context context) { }
+            public Builder SetPriority(int pri) => this;
+            public Builder SetVisibility(NotificationVisibility visibility) { n.Visibility = visibility; return this; }
+            public Builder SetAutoCancel(bool autoCancel) => this;
+            public Builder SetContentTitle(string title) { n.Extras.PutString(ExtraTitle, title); return this; }
+            public Builder SetContentText(string text) { n.Extras.PutString(ExtraText, text); return this; }
+            public Builder SetSmallIcon(int icon) { n.Icon = icon; return this; }
+            public Builder SetCategory(string category) { n.Category = category; return this; }
+            public Builder SetStyle(Style style) { this.style = style; return this; }
+            public Builder SetDefaults(NotificationDefaults defaults) => this;
+            public Notification Build() { style?.Apply(n.Extras); return n; }
+        }
+    }
+
+    public class NotificationManager : Java.Lang.Object
+    {
+        // Every notification posted, with its id, in order.
+        public static readonly List<(int Id, Notification Notification)> Posted = new List<(int, Notification)>();
+
+        public void Notify(int id, Notification notification)
+        {
+            lock (Posted) Posted.Add((id, notification));
+            var e = notification.Extras;
+            Console.WriteLine($"NOTIFY {e.GetString(Notification.ExtraTitle)}: {e.GetString(Notification.ExtraText) ?? e.GetString(Notification.ExtraBigText)}");
+        }
+    }
+
+    [Flags]
+    public enum PendingIntentFlags { OneShot = 0x40000000, NoCreate = 0x20000000, CancelCurrent = 0x10000000, UpdateCurrent = 0x8000000 }
+
+    public class PendingIntent : Java.Lang.Object
+    {
+        static readonly List<PendingIntent> all = new List<PendingIntent>();
+        static int startId;
+
+        readonly int requestCode;
+        PendingIntent(int requestCode, Intent intent) { this.requestCode = requestCode; Intent = intent; }
+
+        internal Intent Intent { get; }
+
+        // The same request code and service give the same PendingIntent; UpdateCurrent replaces its extras.
+        public static PendingIntent GetService(Context context, int requestCode, Intent intent, PendingIntentFlags flags)
+        {
+            lock (all)
+            {
+                var p = all.Find(x => x.requestCode == requestCode && x.Intent.Component == intent.Component && x.Intent.Action == intent.Action);
+                if (p != null && (flags & PendingIntentFlags.CancelCurrent) != 0) { all.Remove(p); p = null; }
+                if (p == null)
+                {
+                    if ((flags & PendingIntentFlags.NoCreate) != 0) return null;
+                    all.Add(p = new PendingIntent(requestCode, new Intent(context, intent.Component)));
+                    p.Intent.ReplaceExtras(intent);
+                }
+                else if ((flags & PendingIntentFlags.UpdateCurrent) != 0)
+                    p.Intent.ReplaceExtras(intent);
+                return p;
+            }
+        }
+
+        // Starts the service the intent names, as Android does when the PendingIntent fires.
+        public void Send()
+        {
+            var service = (Service)Activator.CreateInstance(Intent.Component);
+            service.OnCreate();
+            service.OnStartCommand(Intent, 0, System.Threading.Interlocked.Increment(ref startId));
+        }
+    }
+
+    public enum AlarmType { RtcWakeup = 0, Rtc = 1, ElapsedRealtimeWakeup = 2, ElapsedRealtime = 3 }
+
+    public class AlarmManager : Java.Lang.Object
+    {
+        public class Alarm
+        {
+            public AlarmType Type { get; internal set; }
+            public long TriggerAtMillis { get; internal set; }
+            public PendingIntent Operation { get; internal set; }
+        }
+
+        // The alarms set and not replaced; firing one is Operation.Send().
+        public static readonly List<Alarm> Alarms = new List<Alarm>();
+
+        // Setting an alarm for a PendingIntent that already has one replaces it.
+        public void Set(AlarmType type, long triggerAtMillis, PendingIntent operation)
+        {
+            lock (Alarms)
+            {
+                Alarms.RemoveAll(a => a.Operation == operation);
+                Alarms.Add(new Alarm { Type = type, TriggerAtMillis = triggerAtMillis, Operation = operation });
+            }
+        }
+    }
+}
