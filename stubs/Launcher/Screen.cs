@@ -377,6 +377,9 @@ A FIELD of several words may be quoted: type ""Full name"" Ann Lee";
                 case WebView web:
                     Line("web: " + ((web.Source as UrlWebViewSource)?.Url ?? web.Source?.GetType().Name));
                     return;
+                case Xamarin.Forms.Maps.Map map:
+                    Line("map: " + string.Join(" | ", map.Pins.Select(p => p.Label + ", " + p.Address)));
+                    return;
                 case Button button:
                     Button(button);
                     return;
