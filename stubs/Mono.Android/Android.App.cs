@@ -19,10 +19,42 @@ namespace Android.App
         public Intent ResultIntent { get; private set; }
         public int ResultRequestCode { get; private set; }
 
+        public Intent Intent { get; set; }
+
+        Activity caller;
+        Result resultCode = Result.Canceled;
+        Intent resultData;
+
+        // An intent naming an activity class starts that activity; its result comes back to this
+        // one when it finishes.
         public virtual void StartActivityForResult(Intent intent, int requestCode)
         {
             ResultIntent = intent;
             ResultRequestCode = requestCode;
+            if (intent.Component != null && typeof(Activity).IsAssignableFrom(intent.Component))
+            {
+                var started = (Activity)Activator.CreateInstance(intent.Component);
+                started.Intent = intent;
+                started.caller = this;
+                started.OnCreate(null);
+            }
+        }
+
+        public void SetResult(Result resultCode, Intent data)
+        {
+            this.resultCode = resultCode;
+            resultData = data;
+        }
+
+        // As on Android, the result reaches the caller after the current work on the main thread.
+        public virtual void Finish()
+        {
+            var to = caller;
+            caller = null;
+            if (to == null) return;
+            var context = System.Threading.SynchronizationContext.Current;
+            if (context != null) context.Post(_ => to.DispatchActivityResult(to.ResultRequestCode, resultCode, resultData), null);
+            else to.DispatchActivityResult(to.ResultRequestCode, resultCode, resultData);
         }
 
         // What Android does when the activity started for a result finishes.

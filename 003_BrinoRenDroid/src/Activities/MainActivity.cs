@@ -1,9 +1,14 @@
 using Android.App;
+using Android.Content;
 using Android.OS;
 using Acr.UserDialogs;
 using Plugin.CurrentActivity;
 using Xamarin.Forms;
 using BrinoRen.Droid.Helper;
+using BrinoRen.Services;
+using BrinoRen.ViewModels;
+using BrinoRen.ViewModels.Base;
+using MXiPayLatest.Droid;
 
 namespace BrinoRen.Droid.Activities
 {
@@ -23,8 +28,24 @@ namespace BrinoRen.Droid.Activities
             DependencyService.Register<CheckConnection>();
             DependencyService.Register<ForceUpdate>();
             DependencyService.Register<FileHelper>();
+            DependencyService.Register<Payment>();
 
             LoadApplication(new App());
+        }
+
+        /// <summary>
+        /// The payment gateway's checkout has closed: its answer, or "cancel" when it gave none,
+        /// goes to the summary page.
+        /// </summary>
+        protected override void OnActivityResult(int requestCode, Result resultCode, Intent data)
+        {
+            base.OnActivityResult(requestCode, resultCode, data);
+            if (requestCode == GlobalSetting.Instance.NORVEVO88_REQUEST_CODE)
+            {
+                object result = NorvevoResultDelegate.Result;
+                NorvevoResultDelegate.Result = null;
+                ViewModelLocator.Resolve<INavigationService>().NavigateToAsync<PurchaseSummaryViewModel>(result ?? "cancel");
+            }
         }
     }
 }
