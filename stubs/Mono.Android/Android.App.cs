@@ -32,6 +32,10 @@ namespace Android.App
     public enum StartCommandFlags { Redelivery = 1, Retry = 2 }
     public enum StartCommandResult { NotSticky = 2, Sticky = 1, RedeliverIntent = 3 }
 
+    // Declares a service to Android (its manifest entry).
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class ServiceAttribute : Attribute { }
+
     public abstract class Service : Context
     {
         public virtual void OnCreate() { }

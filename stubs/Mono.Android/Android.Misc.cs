@@ -1,7 +1,10 @@
 // Stand-in for Android.Net, Android.Widget, Android.Webkit and the support library's FileProvider of
-// Xamarin.Android (not served on NuGet): headless (a toast prints a TOAST line).
+// Xamarin.Android (not served on NuGet): headless (a toast prints a TOAST line, a web view loading an
+// address a WEB line).
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Android.Content;
 using Android.Runtime;
 
@@ -33,6 +36,43 @@ namespace Android.Webkit
 {
     [AttributeUsage(AttributeTargets.Method)]
     public sealed class JavascriptInterfaceAttribute : Attribute { }
+
+    public class WebSettings : Java.Lang.Object
+    {
+        public bool JavaScriptEnabled { get; set; }
+    }
+
+    public class WebView : Java.Lang.Object
+    {
+        // Every web view created, in order.
+        public static readonly List<WebView> Created = new List<WebView>();
+
+        readonly Dictionary<string, Java.Lang.Object> interfaces = new Dictionary<string, Java.Lang.Object>();
+
+        public WebView(Context context) { lock (Created) Created.Add(this); }
+
+        public WebSettings Settings { get; } = new WebSettings();
+        public string Url { get; private set; }
+
+        public void AddJavascriptInterface(Java.Lang.Object obj, string interfaceName) => interfaces[interfaceName] = obj;
+
+        public void LoadUrl(string url)
+        {
+            Url = url;
+            Console.WriteLine("WEB " + url);
+        }
+
+        // What the page's script `name.method(args)` does: calls the [JavascriptInterface] method
+        // exported under that name on the interface added as name; a script error otherwise.
+        public void RunScript(string interfaceName, string method, params object[] args)
+        {
+            var target = Settings.JavaScriptEnabled && interfaces.TryGetValue(interfaceName, out var o) ? o : null;
+            var call = target?.GetType().GetMethods().FirstOrDefault(m => m.IsDefined(typeof(JavascriptInterfaceAttribute))
+                && m.GetCustomAttribute<Java.Interop.ExportAttribute>()?.Name == method);
+            if (call == null) throw new InvalidOperationException($"TypeError: {interfaceName}.{method} is not a function");
+            call.Invoke(target, args);
+        }
+    }
 }
 
 namespace Android.Support.V4.App

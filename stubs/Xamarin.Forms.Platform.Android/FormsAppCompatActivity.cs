@@ -27,9 +27,10 @@ namespace Xamarin.Forms.Platform.Android
             this.application = application ?? throw new ArgumentNullException(nameof(application));
             ui = SynchronizationContext.Current;
             Application.Current = application;
+            // ExportRenderer(typeof(view), typeof(renderer)): the view is the Handler, the renderer the Target.
             exported = AppDomain.CurrentDomain.GetAssemblies()
                 .SelectMany(a => a.GetCustomAttributes(typeof(ExportRendererAttribute), false).Cast<ExportRendererAttribute>())
-                .GroupBy(r => r.Target).ToDictionary(g => g.Key, g => g.Last().Handler);
+                .GroupBy(r => r.Handler).ToDictionary(g => g.Key, g => g.Last().Target);
 
             // One subscriber for the process, so an activity created again does not show dialogs twice.
             MessagingCenter.Unsubscribe<Page, AlertArguments>(dialogs, Page.AlertSignalName);
