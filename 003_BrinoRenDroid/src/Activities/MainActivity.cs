@@ -23,6 +23,7 @@ namespace BrinoRen.Droid.Activities
             DependencyService.Register<CheckConnection>();
             DependencyService.Register<ForceUpdate>();
             DependencyService.Register<FileHelper>();
+            DependencyService.Register<NotificationService>();
 
             LoadApplication(new App());
         }

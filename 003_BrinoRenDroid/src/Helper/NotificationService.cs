@@ -92,8 +92,7 @@ namespace BrinoRen.Droid.Helper
                 }
                 // form intent with the time span before the intent is to be fired
                 Intent intent = new Intent(activity, reminderService.GetType());
-                // The "title" extra carries the message text, not the title argument.
-                intent.PutExtra("title", msg);
+                intent.PutExtra("title", title);
                 intent.PutExtra("message", msg);
                 intent.PutExtra("time", departureTime.ToString("HH:mm"));
                 // Fixed request code 10 with UpdateCurrent means each new reminder replaces the
