@@ -29,6 +29,7 @@ namespace BrinoRen.Droid.Activities
             DependencyService.Register<ForceUpdate>();
             DependencyService.Register<FileHelper>();
             DependencyService.Register<Payment>();
+            DependencyService.Register<NotificationService>();
 
             LoadApplication(new App());
         }
