@@ -102,7 +102,7 @@ namespace BrinoRen.ViewModels
                 if (GetGPSPassword.Status == "0")
                 {
                     Password = GetGPSPassword.GPSPassword;
-                    Url_Login = $"http://203.0.113.10/webInterface/Handler.ashx?Method=UserLogin&userName=fleetuser&password={Password}&systemLang=en-us";
+                    Url_Login = $"{GlobalSetting.Instance.GpsHandlerEndPoint}?Method=UserLogin&userName=fleetuser&password={Password}&systemLang=en-us";
                     gpsPasswordObject gpsPasswordResult = JsonConvert.DeserializeObject<gpsPasswordObject>(await _client.GetStringAsync(Url_Login));
                     Res = gpsPasswordResult.Res;
                     Desc = gpsPasswordResult.Desc;
@@ -136,7 +136,7 @@ namespace BrinoRen.ViewModels
 
         //GetPlateNumberToAccessTheGPS Variable
         private readonly HttpClient _client = new HttpClient();
-        private const string Url_GetData = "http://203.0.113.10/webInterface/Handler.ashx?Method=GetVehicleData&userName=fleetuser";
+        private string Url_GetData => GlobalSetting.Instance.GpsHandlerEndPoint + "?Method=GetVehicleData&userName=fleetuser";
         private string Password;
         private string Url_Login;
         private string SystemNo;
@@ -218,7 +218,7 @@ namespace BrinoRen.ViewModels
                 if (SystemNo != null)
                 {
                     //Drive to google map
-                    string Url_TrackGPS = $"http://203.0.113.10/webInterface/Handler.ashx?Method=GetVehicleLocation&systemNo={SystemNo}";
+                    string Url_TrackGPS = $"{GlobalSetting.Instance.GpsHandlerEndPoint}?Method=GetVehicleLocation&systemNo={SystemNo}";
                     TrackObject TrackResult = JsonConvert.DeserializeObject<TrackObject>(await _client.GetStringAsync(Url_TrackGPS));
                     Latitude = TrackResult.Result[0].Latitude;
                     Longitude = TrackResult.Result[0].Longitude;

@@ -20,7 +20,7 @@ namespace BrinoRen.ViewModels
 {
     public class TrackListViewModel : ViewModelBase
     {
-        private const string Url_GetData = "http://203.0.113.10/webInterface/Handler.ashx?Method=GetVehicleData&userName=demouser";
+        private string Url_GetData => GlobalSetting.Instance.GpsHandlerEndPoint + "?Method=GetVehicleData&userName=demouser";
         private string SystemNo;
         private string Password;
         private string Url_Login;
@@ -200,7 +200,7 @@ namespace BrinoRen.ViewModels
                 if (gpspassword.Status == "0")//GPSPassword
                 {
                     Password = gpspassword.GPSPassword;
-                    Url_Login = "http://203.0.113.10/webInterface/Handler.ashx?Method=UserLogin&userName=demouser&password=" + Password + "&systemLang=en-us";
+                    Url_Login = GlobalSetting.Instance.GpsHandlerEndPoint + "?Method=UserLogin&userName=demouser&password=" + Password + "&systemLang=en-us";
 
                     var responseMsg = await _client.GetStringAsync(Url_Login); //Send Url
 
@@ -258,7 +258,7 @@ namespace BrinoRen.ViewModels
 
                 if (SystemNo != null)
                 {
-                    var GetDataUrl = "http://203.0.113.10/webInterface/Handler.ashx?Method=GetVehicleLocation&systemNo=" + SystemNo;
+                    var GetDataUrl = GlobalSetting.Instance.GpsHandlerEndPoint + "?Method=GetVehicleLocation&systemNo=" + SystemNo;
 
                     var responseMsg3 = await _client.GetStringAsync(GetDataUrl);//SystemNo
 
