@@ -196,7 +196,7 @@ namespace BrinoRen.ViewModels
             // Each field carries only a not-null-or-empty rule. Length and format are not checked
             // here.
             _hpNo.Validations.Add(new IsNotNullOrEmptyRule<string>
-            { ValidationMessage = AppResources.ValidationRefNo });
+            { ValidationMessage = AppResources.ValidationContactRequired });
             _name.Validations.Add(new IsNotNullOrEmptyRule<string>
             { ValidationMessage = AppResources.ValidationNameRequired });
             
