@@ -1,0 +1,113 @@
+using System;
+using System.Linq;
+using System.Net.Http;
+using System.Security.Cryptography;
+using System.Text;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace BrinoRen.Tests
+{
+    [Collection("App")]
+    public class TrackTabTests
+    {
+        private readonly AppFixture _app;
+
+        public TrackTabTests(AppFixture app) => _app = app;
+
+        // The server's today (Malaysian time, UTC+8 all year).
+        private static string Today => DateTime.UtcNow.AddHours(8).ToString("yyyy-MM-dd");
+
+        private static string Day(int offset) => DateTime.Today.AddDays(offset).ToString("yyyy-MM-dd");
+
+        // Books and pays one seat on today's 08:00 Central Town -> North Town bus, over HTTP as
+        // API.md describes: GetSeat, ConfirmSeat, UpdateSeat.
+        private void BookPaidSeatToday(string name, string contact)
+        {
+            var trip = "CT-NT-" + Today.Replace("-", "") + "-0800";
+            var block = (string)Call("GetSeat", trip, $"RouteTypeDR=null&blockid=null&tripid={trip}&adultQty=1&SeatQty=1&SeatID=&SeatDeck=1&earlyBird=False")["BlockID"];
+            var refNo = (string)Call("ConfirmSeat", block, $"blockID={block}&discount=0&PassengerName={Uri.EscapeDataString(name)}&ContactNo={contact}&Email=null&InfantQty=0&infantDob=null&earlyBird=False&type=O")["ConfirmRefNo"];
+            Assert.Equal("0", (string)Call("UpdateSeat", block, $"blockID={block}&RefNo={refNo}")["Status"]);
+        }
+
+        private JObject Call(string endPoint, string hashOn, string query)
+        {
+            using var md5 = MD5.Create();
+            var hash = string.Concat(md5.ComputeHash(Encoding.UTF8.GetBytes("BRINORENBrinoRenLocalSecret" + hashOn + Today.Replace("-", ""))).Select(b => b.ToString("x2")));
+            using var client = new HttpClient();
+            return JObject.Parse(client.GetStringAsync($"{_app.Server.BaseAddress}{endPoint}?operatorcode=BRINOREN&hashcode={hash}&{query}").Result);
+        }
+
+        [Fact]
+        public void ByPassengerListsTheTripsAndOpensTheBusPosition()
+        {
+            BookPaidSeatToday("Track Passenger", "0198765432");
+            var screen = _app.StartApp();
+            screen.Run("tab TRACK");
+            screen.Run("tap BY PASSENGER");
+            screen.Run("type #1 Track Passenger");
+            screen.Run("type #2 0198765432");
+            screen.Run("date 1 " + Today);
+
+            var list = screen.Run("tap NEXT");
+            Assert.Contains("== TrackListView ==", list);
+            Assert.Contains("1. BRN1001 | Departure: | Central Town | 08:00 | Arrival: | North Town | 12:00", list);
+            Assert.Contains("OPEN https://www.google.com/maps/search/?api=1&query=3.1390,101.6869", screen.Run("select 1"));
+        }
+
+        [Fact]
+        public void ByTripListsTheBusesOnTheRouteAndOpensTheChosenOnesPosition()
+        {
+            var screen = _app.StartApp();
+            screen.Run("tab TRACK");
+            screen.Run("tap BY TRIP");
+            screen.Run("pick #1 Central Town");
+            screen.Run("pick #2 North Town");
+
+            var list = screen.Run("tap NEXT");
+            Assert.Contains("== TrackByTripListView ==", list);
+            Assert.Contains("2. BRN1002 | Departure: | Central Town | 21:00 | Arrival: | North Town | 01:00", list);
+            Assert.Contains("OPEN https://www.google.com/maps/search/?api=1&query=4.5975,101.0901", screen.Run("select 2"));
+        }
+
+        [Fact]
+        public void ByPassengerRejectsEmptyFieldsADateOutsideTheWindowAndAnUnknownPassenger()
+        {
+            var screen = _app.StartApp();
+            screen.Run("tab TRACK");
+            screen.Run("tap BY PASSENGER");
+
+            var empty = screen.Run("tap NEXT");
+            Assert.Contains("ALERT WARNING: Please make sure all the fields are not empty", empty);
+            // The fields' own error lines, under each entry.
+            Assert.Contains("\nPlease enter Name\n", empty);
+            Assert.Contains("\nPlease enter contact number\n", empty);
+
+            screen.Run("type #1 Nobody Here");
+            screen.Run("type #2 0100000000");
+            screen.Run("date 1 " + Day(2));
+            Assert.Contains("ALERT WARNING: Please select a combination of location, date and time.", screen.Run("tap NEXT"));
+
+            screen.Run("date 1 " + Day(0));
+            var unknown = screen.Run("tap NEXT");
+            Assert.Contains("ALERT WARNING: NO RECORD", unknown);
+            Assert.Contains("== TrackView ==", unknown);
+        }
+
+        [Fact]
+        public void ByTripRejectsNoLocationAndADateOutsideTheWindow()
+        {
+            var screen = _app.StartApp();
+            screen.Run("tab TRACK");
+            screen.Run("tap BY TRIP");
+            Assert.Contains("ALERT WARNING: Please select your locations", screen.Run("tap NEXT"));
+
+            screen.Run("pick #1 Central Town");
+            screen.Run("pick #2 North Town");
+            screen.Run("date 1 " + Day(-2));
+            var early = screen.Run("tap NEXT");
+            Assert.Contains("ALERT WARNING: Please select a combination of location, date and time.", early);
+            Assert.Contains("== TrackByTrip ==", early);
+        }
+    }
+}
