@@ -19,6 +19,8 @@ namespace BrinoRen.Server
         public int InfantMultiplier { get; set; }
         public int BlockDurationInMinute { get; set; }
         public int DaysAhead { get; set; }
+        /// <summary>Trips also run this many days before today, so a ticket already past can be had (default 0).</summary>
+        public int DaysBack { get; set; }
         public string OnlineBanking { get; set; }
         public VersionSeed Version { get; set; }
         public GroupDiscountSeed GroupDiscount { get; set; }

@@ -215,9 +215,9 @@ namespace BrinoRen.Server
         private RouteSeed FindRoute(string from, string to) => Seed.Routes.FirstOrDefault(r =>
             string.Equals(r.From, from, StringComparison.OrdinalIgnoreCase) && string.Equals(r.To, to, StringComparison.OrdinalIgnoreCase));
 
-        /// <summary>A trip runs on every date from today (Malaysian time) to DaysAhead days on.</summary>
+        /// <summary>A trip runs on every date from DaysBack days ago (Malaysian time) to DaysAhead days on.</summary>
         private Trip TripOn(RouteSeed route, DepartureSeed dep, DateTime date) =>
-            date < Now.Date || date > Now.Date.AddDays(Seed.DaysAhead) ? null : new Trip { Route = route, Dep = dep, Date = date };
+            date < Now.Date.AddDays(-Seed.DaysBack) || date > Now.Date.AddDays(Seed.DaysAhead) ? null : new Trip { Route = route, Dep = dep, Date = date };
 
         private Trip FindTrip(string id)
         {
