@@ -74,12 +74,10 @@ namespace BrinoRen.Views
             proceedPanelStyle.Setters.Add(new Setter { Property = VisualElement.BackgroundColorProperty, Value = FindResource("SecondaryColor") });
             proceedPanelStyle.Setters.Add(new Setter { Property = View.HorizontalOptionsProperty, Value = LayoutOptions.FillAndExpand });
             proceedPanelStyle.Setters.Add(new Setter { Property = View.VerticalOptionsProperty, Value = LayoutOptions.End });
-            proceedPanelStyle.Setters.Add(new Setter { Property = Layout.PaddingProperty, Value = new Thickness(0d) });
+            proceedPanelStyle.Setters.Add(new Setter { Property = Xamarin.Forms.Layout.PaddingProperty, Value = new Thickness(0d) });
             proceedPanelStyle.Setters.Add(new Setter { Property = Grid.ColumnSpacingProperty, Value = 0d });
             proceedPanelStyle.Setters.Add(new Setter { Property = Grid.RowSpacingProperty, Value = 0d });
             resources.Add("ProceedPanelStyle", proceedPanelStyle);
-
-            SetValue(ViewModelLocator.AutoWireViewModelProperty, true);
 
             var title = new OnPlatform<string>();
             title.Platforms.Add(new On

@@ -1,3 +1,4 @@
+using Lottie.Forms;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using BrinoRen.Controls;
@@ -7,6 +8,22 @@ namespace BrinoRen.Views
 {
     public partial class PurchaseTripView : ContentPage
 	{
+		private AnimationView EmptyAnimation1;
+		private AnimationView EmptyAnimation2;
+
+		// The row factories of the depart and return lists, as the page's ItemTemplates load them.
+		private class DepartTripTemplate
+		{
+			public object[] parentValues;
+			public PurchaseTripView root;
+			public virtual object LoadDataTemplate() => root.CreateFirstTripItemTemplate().CreateContent();
+		}
+
+		private class ReturnTripTemplate : DepartTripTemplate
+		{
+			public override object LoadDataTemplate() => root.CreateSecondTripItemTemplate().CreateContent();
+		}
+
 		private DataTemplate CreateFirstTripItemTemplate()
 		{
 			// The factory runs once per cell, so each row gets its own layout instance.
