@@ -60,6 +60,8 @@ namespace Xamarin.Forms.Platform.Android
                     renderers[element] = renderer;
                     renderer.SetElement((VisualElement)element);
                 }
+            // A scroll view's renderer answers a scroll request by scrolling, then reports it done.
+            if (element is ScrollView scroll) scroll.ScrollToRequested += (s, e) => ((IScrollViewController)scroll).SendScrollFinished();
             if (element is TabbedPage tabs) tabs.CurrentPageChanged += (s, e) => Sync();
             if (element is CarouselPage carousel) carousel.CurrentPageChanged += (s, e) => Sync();
             if (element is NavigationPage nav)
