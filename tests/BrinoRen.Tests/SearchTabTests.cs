@@ -85,7 +85,7 @@ namespace BrinoRen.Tests
         [Fact]
         public void FindATicketShowsItsDepartAndReturnTabs()
         {
-            var booking = BuyTickets("Lee", 3, 5);
+            var booking = BuyTickets("Lee", 21, 23);
             var screen = _app.StartApp();
             screen.Run("tab SEARCH");
             screen.Run($"type {RefField} {booking.RefNo}");
@@ -93,14 +93,14 @@ namespace BrinoRen.Tests
 
             var depart = screen.Run("tap SEARCH #2");
             Assert.Contains("Central Town To North Town", depart);
-            Assert.Contains(Day(3), depart);
+            Assert.Contains(Day(21), depart);
             Assert.Contains("08:00", depart);
             Assert.Contains("1. " + Row(booking.Seats[0]) + " | 35", depart);
             Assert.Contains("2. " + Row(booking.Seats[1]) + " | 35", depart);
 
             var back = screen.Run("tap RETURN");
             Assert.Contains("North Town To Central Town", back);
-            Assert.Contains(Day(5), back);
+            Assert.Contains(Day(23), back);
             Assert.Contains("1. " + Row(booking.Seats[2]), back);
             Assert.DoesNotContain(Row(booking.Seats[0]), back);
         }
@@ -127,8 +127,8 @@ namespace BrinoRen.Tests
         [Fact]
         public void HistoryListsPurchasesNewestFirstAndOpensOne()
         {
-            var older = BuyTickets("Lee", 6);
-            var newer = BuyTickets("Tan", 7);
+            var older = BuyTickets("Lee", 26);
+            var newer = BuyTickets("Tan", 27);
             var screen = OpenHistory(older, newer);
 
             var list = screen.Run("tap RECORD");
@@ -137,14 +137,14 @@ namespace BrinoRen.Tests
 
             var detail = screen.Run("select 2");
             Assert.Contains("== HistoryDetailView ==", detail);
-            Assert.Contains($"1. Booking Number | {older.Seats[0]["SeatTicketNo"]} | Central Town To North Town | {Day(6)} | 08:00", detail);
+            Assert.Contains($"1. Booking Number | {older.Seats[0]["SeatTicketNo"]} | Central Town To North Town | {Day(26)} | 08:00", detail);
             Assert.Contains($"2. Booking Number | {older.Seats[1]["SeatTicketNo"]}", detail);
         }
 
         [Fact]
         public void PrintAndPrintAllSaveThePdfToDownloadsAndOpenIt()
         {
-            var booking = BuyTickets("Lee", 8);
+            var booking = BuyTickets("Lee", 28);
             var file = Downloaded(booking.RefNo);
             File.Delete(file);
             var screen = OpenHistory(booking);
@@ -166,7 +166,7 @@ namespace BrinoRen.Tests
         [Fact]
         public void PrintWithNoTicketSelectedOrAnExpiredTicket()
         {
-            var screen = OpenHistory(BuyTickets("Lee", 9));
+            var screen = OpenHistory(BuyTickets("Lee", 29));
             screen.Run("tap RECORD");
             screen.Run("select 1");
             Assert.Contains("ALERT WARNING: Please select Evdaren Ticket Bus and Evdaren Train", screen.Run("tap PRINT"));
@@ -190,7 +190,7 @@ namespace BrinoRen.Tests
         [Fact]
         public async System.Threading.Tasks.Task ClearHistoryAsksFirstThenEmptiesTheList()
         {
-            var booking = BuyTickets("Lee", 10);
+            var booking = BuyTickets("Lee", 30);
             var screen = OpenHistory(booking);
             screen.Run("tap RECORD");
 
