@@ -33,7 +33,7 @@ namespace BrinoRen.Server
 
         public Seed Seed { get; }
         public string BaseAddress { get; }
-        internal Action<string> Log;
+        public Action<string> Log;
 
         /// <summary>Starts listening on 127.0.0.1 (port 0: a free port) with the seed file given,
         /// or seed.json next to this assembly.</summary>

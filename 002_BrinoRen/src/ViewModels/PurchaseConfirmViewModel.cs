@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Text;
@@ -338,11 +339,12 @@ namespace BrinoRen.ViewModels
             {
                 string output = "";
 
-                if (SeatSelected1 != null)
+                // A trip without seat choice holds seats of deck 0 with no seat ID: they have no name.
+                if (SeatSelected1 != null && SeatSelected1.All(s => s.Deck != 0))
                 {
                     // The selected list is sorted in place by seat ID, so reading this property
                     // also reorders SeatSelected1.
-                    SeatSelected1.Sort((x, y) => x.SeatID.CompareTo(y.SeatID));
+                    SeatSelected1.Sort((x, y) => string.CompareOrdinal(x.SeatID, y.SeatID));
                     foreach (var item in SeatSelected1)
                     {
                         // Seats are joined with commas and no spaces, and use the display names
@@ -361,9 +363,10 @@ namespace BrinoRen.ViewModels
             {
                 string output = "";
 
-                if (SeatSelected2 != null)
+                // A trip without seat choice holds seats of deck 0 with no seat ID: they have no name.
+                if (SeatSelected2 != null && SeatSelected2.All(s => s.Deck != 0))
                 {
-                    SeatSelected2.Sort((x, y) => x.SeatID.CompareTo(y.SeatID));
+                    SeatSelected2.Sort((x, y) => string.CompareOrdinal(x.SeatID, y.SeatID));
                     foreach (var item in SeatSelected2)
                     {
                         output += (output == "" ? GetSeatName(item.SeatID, 2) : "," + GetSeatName(item.SeatID, 2));
@@ -773,6 +776,8 @@ namespace BrinoRen.ViewModels
                         DepartReturnGrandTotal.DiscountFee = DepartReturnCostItem1.TotalDiscount + DepartReturnCostItem2.TotalDiscount;
                         DepartReturnGrandTotal.TotalFee = DepartReturnCostItem1.TotalCost + DepartReturnCostItem2.TotalCost;
                     }
+                    // The totals were filled in after the page bound the object.
+                    RaisePropertyChanged(() => DepartReturnGrandTotal);
                 }
                 else
                 {
