@@ -11,6 +11,7 @@ namespace Android.Content
     {
         public const string NotificationService = "notification";
         public const string AlarmService = "alarm";
+        public const string ConnectivityService = "connectivity";
 
         public virtual Context ApplicationContext => this;
         public virtual string PackageName => AppManifest.Package;
@@ -19,6 +20,7 @@ namespace Android.Content
         {
             NotificationService => new NotificationManager(),
             AlarmService => new AlarmManager(),
+            ConnectivityService => new Android.Net.ConnectivityManager(),
             _ => null
         };
 

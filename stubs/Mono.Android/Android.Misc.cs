@@ -1,4 +1,4 @@
-// Stand-in for Android.Net, Android.Widget, Android.Webkit and the support library's FileProvider of
+// Stand-in for Android.Net (Uri, the connectivity state), Android.Widget, Android.Webkit and the support library's FileProvider of
 // Xamarin.Android (not served on NuGet): headless (a toast prints a TOAST line, a web view loading an
 // address a WEB line).
 using System;
@@ -16,6 +16,21 @@ namespace Android.Net
         Uri(string value) { this.value = value; }
         public static Uri Parse(string uriString) => new Uri(uriString);
         public override string ToString() => value;
+    }
+
+    // The machine's own network state stands for the device's: connected while an interface is up
+    // (loopback counts, as the replacement servers listen there).
+    public class ConnectivityManager : Java.Lang.Object
+    {
+        public NetworkInfo ActiveNetworkInfo =>
+            System.Net.NetworkInformation.NetworkInterface.GetAllNetworkInterfaces()
+                .Any(i => i.OperationalStatus == System.Net.NetworkInformation.OperationalStatus.Up
+                    || i.NetworkInterfaceType == System.Net.NetworkInformation.NetworkInterfaceType.Loopback) ? new NetworkInfo() : null;
+    }
+
+    public class NetworkInfo : Java.Lang.Object
+    {
+        public bool IsConnected => true;
     }
 }
 

@@ -1,3 +1,5 @@
+using Android.Content;
+using Android.Net;
 using BrinoRen.Helpers;
 
 namespace BrinoRen.Droid.Helper
@@ -5,11 +7,13 @@ namespace BrinoRen.Droid.Helper
     public class CheckConnection : ICheckConnection
     {
         /// <summary>
-        /// The device is taken as online; a lost server shows up as a failed request instead.
+        /// True while the device has a connected network; a server that is down shows up as a
+        /// failed request instead.
         /// </summary>
         public bool CheckConnectivity()
         {
-            return true;
+            var manager = (ConnectivityManager)Xamarin.Forms.Forms.Context.GetSystemService(Context.ConnectivityService);
+            return manager.ActiveNetworkInfo?.IsConnected == true;
         }
     }
 }
