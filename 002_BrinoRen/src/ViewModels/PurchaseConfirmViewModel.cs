@@ -344,7 +344,7 @@ namespace BrinoRen.ViewModels
                 {
                     // The selected list is sorted in place by seat ID, so reading this property
                     // also reorders SeatSelected1.
-                    SeatSelected1.Sort((x, y) => string.CompareOrdinal(x.SeatID, y.SeatID));
+                    SeatSelected1.Sort((x, y) => x.SeatID.CompareTo(y.SeatID));
                     foreach (var item in SeatSelected1)
                     {
                         // Seats are joined with commas and no spaces, and use the display names
@@ -366,7 +366,7 @@ namespace BrinoRen.ViewModels
                 // A trip without seat choice holds seats of deck 0 with no seat ID: they have no name.
                 if (SeatSelected2 != null && SeatSelected2.All(s => s.Deck != 0))
                 {
-                    SeatSelected2.Sort((x, y) => string.CompareOrdinal(x.SeatID, y.SeatID));
+                    SeatSelected2.Sort((x, y) => x.SeatID.CompareTo(y.SeatID));
                     foreach (var item in SeatSelected2)
                     {
                         output += (output == "" ? GetSeatName(item.SeatID, 2) : "," + GetSeatName(item.SeatID, 2));
