@@ -1,5 +1,5 @@
 // Stand-in for Android.App of Xamarin.Android (not served on NuGet): headless activities, services,
-// notifications (printed as NOTIFY lines and kept) and alarms (kept, for the caller to fire).
+// notifications (printed as NOTIFY lines) and alarms (kept, for the caller to fire).
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -85,12 +85,8 @@ namespace Android.App
         public const string ExtraTitle = "android.title";
         public const string ExtraText = "android.text";
         public const string ExtraBigText = "android.bigText";
-        public const string ExtraSummaryText = "android.summaryText";
 
         public Bundle Extras { get; } = new Bundle();
-        public int Icon { get; private set; }
-        public string Category { get; private set; }
-        public NotificationVisibility Visibility { get; private set; }
 
         public abstract class Style : Java.Lang.Object
         {
@@ -99,14 +95,10 @@ namespace Android.App
 
         public class BigTextStyle : Style
         {
-            string bigText, summary;
+            string bigText;
             public BigTextStyle BigText(string cs) { bigText = cs; return this; }
-            public BigTextStyle SetSummaryText(string cs) { summary = cs; return this; }
-            internal override void Apply(Bundle extras)
-            {
-                extras.PutString(ExtraBigText, bigText);
-                extras.PutString(ExtraSummaryText, summary);
-            }
+            public BigTextStyle SetSummaryText(string cs) => this;
+            internal override void Apply(Bundle extras) => extras.PutString(ExtraBigText, bigText);
         }
 
         public class Builder : Java.Lang.Object
@@ -116,12 +108,12 @@ namespace Android.App
 
             public Builder(Context context) { }
             public Builder SetPriority(int pri) => this;
-            public Builder SetVisibility(NotificationVisibility visibility) { n.Visibility = visibility; return this; }
+            public Builder SetVisibility(NotificationVisibility visibility) => this;
             public Builder SetAutoCancel(bool autoCancel) => this;
             public Builder SetContentTitle(string title) { n.Extras.PutString(ExtraTitle, title); return this; }
             public Builder SetContentText(string text) { n.Extras.PutString(ExtraText, text); return this; }
-            public Builder SetSmallIcon(int icon) { n.Icon = icon; return this; }
-            public Builder SetCategory(string category) { n.Category = category; return this; }
+            public Builder SetSmallIcon(int icon) => this;
+            public Builder SetCategory(string category) => this;
             public Builder SetStyle(Style style) { this.style = style; return this; }
             public Builder SetDefaults(NotificationDefaults defaults) => this;
             public Notification Build() { style?.Apply(n.Extras); return n; }
@@ -130,19 +122,15 @@ namespace Android.App
 
     public class NotificationManager : Java.Lang.Object
     {
-        // Every notification posted, with its id, in order.
-        public static readonly List<(int Id, Notification Notification)> Posted = new List<(int, Notification)>();
-
         public void Notify(int id, Notification notification)
         {
-            lock (Posted) Posted.Add((id, notification));
             var e = notification.Extras;
             Console.WriteLine($"NOTIFY {e.GetString(Notification.ExtraTitle)}: {e.GetString(Notification.ExtraText) ?? e.GetString(Notification.ExtraBigText)}");
         }
     }
 
     [Flags]
-    public enum PendingIntentFlags { OneShot = 0x40000000, NoCreate = 0x20000000, CancelCurrent = 0x10000000, UpdateCurrent = 0x8000000 }
+    public enum PendingIntentFlags { UpdateCurrent = 0x8000000 }
 
     public class PendingIntent : Java.Lang.Object
     {
@@ -160,10 +148,8 @@ namespace Android.App
             lock (all)
             {
                 var p = all.Find(x => x.requestCode == requestCode && x.Intent.Component == intent.Component && x.Intent.Action == intent.Action);
-                if (p != null && (flags & PendingIntentFlags.CancelCurrent) != 0) { all.Remove(p); p = null; }
                 if (p == null)
                 {
-                    if ((flags & PendingIntentFlags.NoCreate) != 0) return null;
                     all.Add(p = new PendingIntent(requestCode, new Intent(context, intent.Component)));
                     p.Intent.ReplaceExtras(intent);
                 }

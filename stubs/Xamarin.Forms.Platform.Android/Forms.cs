@@ -1,6 +1,6 @@
 // Stand-in for Xamarin.Forms.Platform.Android's Forms.Init (not served on NuGet): sets up the
 // Xamarin.Forms core headless. The platform services run on the thread Init is called on (its
-// SynchronizationContext is the UI queue); opened addresses are printed as OPEN lines and kept.
+// SynchronizationContext is the UI queue); opened addresses are printed as OPEN lines.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -33,7 +33,7 @@ namespace Xamarin.Forms
 
 namespace Xamarin.Forms.Platform.Android
 {
-    // Device.PlatformServices headless; OpenedUris lists every address the app asked to open.
+    // Device.PlatformServices headless.
     public class HeadlessPlatformServices : IPlatformServices
     {
         static readonly HttpClient http = new HttpClient();
@@ -41,10 +41,6 @@ namespace Xamarin.Forms.Platform.Android
         readonly int uiThread = Environment.CurrentManagedThreadId;
 
         internal HeadlessPlatformServices(SynchronizationContext ui) { this.ui = ui; }
-
-        static readonly List<Uri> opened = new List<Uri>();
-
-        public static IReadOnlyList<Uri> OpenedUris { get { lock (opened) return opened.ToList(); } }
 
         public bool IsInvokeRequired => Environment.CurrentManagedThreadId != uiThread;
 
@@ -89,7 +85,6 @@ namespace Xamarin.Forms.Platform.Android
 
         public void OpenUriAction(Uri uri)
         {
-            lock (opened) opened.Add(uri);
             Console.WriteLine("OPEN " + uri);
         }
 
