@@ -1,6 +1,11 @@
 using System;
+using System.Globalization;
+using System.Net.Http;
+using System.Security.Cryptography;
+using System.Text;
 using BrinoRen.Launcher;
 using BrinoRen.Server;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 // One app at a time: Xamarin.Forms keeps the running application in static state.
@@ -30,6 +35,22 @@ namespace BrinoRen.Tests
             GlobalSetting.Instance.GpsBaseAddress = Server.BaseAddress;
             return Screen.Start();
         }
+
+        // Asia/Kuala_Lumpur keeps UTC+8 all year.
+        public static DateTime MalaysianToday => DateTime.UtcNow.AddHours(8).Date;
+
+        /// <summary>
+        /// Calls the booking server directly, signed as API.md describes (hash on hashOn).
+        /// </summary>
+        public JObject Call(string path, string hashOn, string query)
+        {
+            var seed = Server.Seed;
+            var hash = Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(
+                seed.ClientId + seed.ClientSecret + hashOn + MalaysianToday.ToString("yyyyMMdd", CultureInfo.InvariantCulture)))).ToLowerInvariant();
+            return JObject.Parse(Http.GetStringAsync($"{Server.BaseAddress}{path}?operatorcode={seed.ClientId}&hashcode={hash}&{query}").Result);
+        }
+
+        private static readonly HttpClient Http = new HttpClient();
 
         public void Dispose() => Server.Dispose();
     }

@@ -2,9 +2,6 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
-using System.Security.Cryptography;
-using System.Text;
 using BrinoRen.Launcher;
 using BrinoRen.Models.TicketItem;
 using Newtonsoft.Json.Linq;
@@ -17,22 +14,17 @@ namespace BrinoRen.Tests
     {
         private const string RefField = "\"Please enter your reference no\"";
         private const string NameField = "\"Please enter your visa name\"";
-        private static readonly HttpClient Http = new HttpClient();
         private readonly AppFixture _app;
 
         public SearchTabTests(AppFixture app) => _app = app;
 
-        // Asia/Kuala_Lumpur keeps UTC+8 all year.
-        private static DateTime MalaysianToday => DateTime.UtcNow.AddHours(8).Date;
+        private static DateTime MalaysianToday => AppFixture.MalaysianToday;
 
         private static string Day(int days) => MalaysianToday.AddDays(days).ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture);
 
         private JObject Call(string path, string hashOn, string query)
         {
-            var seed = _app.Server.Seed;
-            var hash = Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(
-                seed.ClientId + seed.ClientSecret + hashOn + MalaysianToday.ToString("yyyyMMdd", CultureInfo.InvariantCulture)))).ToLowerInvariant();
-            var answer = JObject.Parse(Http.GetStringAsync($"{_app.Server.BaseAddress}{path}?operatorcode={seed.ClientId}&hashcode={hash}&{query}").Result);
+            var answer = _app.Call(path, hashOn, query);
             Assert.Equal("0", (string)answer["Status"]);
             return answer;
         }

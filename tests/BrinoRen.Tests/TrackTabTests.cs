@@ -1,9 +1,5 @@
 using System;
 using System.Linq;
-using System.Net.Http;
-using System.Security.Cryptography;
-using System.Text;
-using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace BrinoRen.Tests
@@ -15,8 +11,8 @@ namespace BrinoRen.Tests
 
         public TrackTabTests(AppFixture app) => _app = app;
 
-        // The server's today (Malaysian time, UTC+8 all year).
-        private static string Today => DateTime.UtcNow.AddHours(8).ToString("yyyy-MM-dd");
+        // The server's today (Malaysian time).
+        private static string Today => AppFixture.MalaysianToday.ToString("yyyy-MM-dd");
 
         private static string Day(int offset) => DateTime.Today.AddDays(offset).ToString("yyyy-MM-dd");
 
@@ -25,17 +21,9 @@ namespace BrinoRen.Tests
         private void BookPaidSeatToday(string name, string contact)
         {
             var trip = "CT-NT-" + Today.Replace("-", "") + "-0800";
-            var block = (string)Call("GetSeat", trip, $"RouteTypeDR=null&blockid=null&tripid={trip}&adultQty=1&SeatQty=1&SeatID=&SeatDeck=1&earlyBird=False")["BlockID"];
-            var refNo = (string)Call("ConfirmSeat", block, $"blockID={block}&discount=0&PassengerName={Uri.EscapeDataString(name)}&ContactNo={contact}&Email=null&InfantQty=0&infantDob=null&earlyBird=False&type=O")["ConfirmRefNo"];
-            Assert.Equal("0", (string)Call("UpdateSeat", block, $"blockID={block}&RefNo={refNo}")["Status"]);
-        }
-
-        private JObject Call(string endPoint, string hashOn, string query)
-        {
-            using var md5 = MD5.Create();
-            var hash = string.Concat(md5.ComputeHash(Encoding.UTF8.GetBytes("BRINORENBrinoRenLocalSecret" + hashOn + Today.Replace("-", ""))).Select(b => b.ToString("x2")));
-            using var client = new HttpClient();
-            return JObject.Parse(client.GetStringAsync($"{_app.Server.BaseAddress}{endPoint}?operatorcode=BRINOREN&hashcode={hash}&{query}").Result);
+            var block = (string)_app.Call("GetSeat", trip, $"RouteTypeDR=null&blockid=null&tripid={trip}&adultQty=1&SeatQty=1&SeatID=&SeatDeck=1&earlyBird=False")["BlockID"];
+            var refNo = (string)_app.Call("ConfirmSeat", block, $"blockID={block}&discount=0&PassengerName={Uri.EscapeDataString(name)}&ContactNo={contact}&Email=null&InfantQty=0&infantDob=null&earlyBird=False&type=O")["ConfirmRefNo"];
+            Assert.Equal("0", (string)_app.Call("UpdateSeat", block, $"blockID={block}&RefNo={refNo}")["Status"]);
         }
 
         [Fact]
