@@ -147,8 +147,9 @@ namespace BrinoRen.Tests
             Assert.Equal((1, DateTime.Today.AddDays(7)), (leg.DepartReturnItem.AdultCount, leg.DepartReturnItem.DepartDate));
             Assert.Equal("RC_0301", Assert.Single(leg.SeatSelected).SeatID);
 
-            // The confirm page, or while it is not built, the navigation's error naming its view model.
-            Assert.Contains("PurchaseConfirmView", screen.Run("tap Confirm Passenger Details"));
+            var confirm = screen.Run("tap Confirm Passenger Details");
+            Assert.Contains("== PurchaseConfirmView ==", confirm);
+            Assert.Contains("Seat No\n3A\n", confirm);
         }
 
         [Fact]

@@ -30,7 +30,7 @@ namespace BrinoRen.Tests
         }
 
         /// <summary>A paid booking of two seats from Central Town (08:00, days from today), with one
-        /// seat back (09:00) when returnDays is given: hold, confirm, pay, as API.md describes.</summary>
+        /// seat back (09:00) when returnDays is given: hold, confirm, pay, as the app's purchase services do.</summary>
         private (string RefNo, string BlockId, JArray Seats) BuyTickets(string name, int days, int? returnDays = null)
         {
             var depart = $"CT-NT-{MalaysianToday.AddDays(days):yyyyMMdd}-0800";

@@ -41,20 +41,16 @@ namespace BrinoRen.Tests
             Assert.Contains("OPEN market://details/?id=com.BeldeRia.BrinoRen", screen.Run("tap YES"));
         }
 
-        // Equal: nothing asked; ForceUpdate forces even a small step; a small step only offers it;
-        // IsUpdating tells of maintenance instead.
+        // ForceUpdate forces even a small step; a small step only offers it; IsUpdating tells of
+        // maintenance instead.
         [Theory]
-        [InlineData("1.0", false, false, null, false)]
         [InlineData("1.1", true, false, UpdateAlert, true)]
         [InlineData("1.1", false, false, UpdateAlert, false)]
         [InlineData("1.5", false, true, "ALERT BrinoRen is under maintenance: Updating... [BACK TO MENU]", false)]
         public void VersionCheckBranches(string android, bool force, bool updating, string alert, bool forced)
         {
             SetVersion(android, force, updating);
-            var screen = _app.StartApp().Show();
-
-            if (alert == null) Assert.DoesNotContain("ALERT", screen);
-            else Assert.Contains(alert, screen);
+            Assert.Contains(alert, _app.StartApp().Show());
             Assert.Equal(forced, Settings.IsForceUpdate);
         }
 

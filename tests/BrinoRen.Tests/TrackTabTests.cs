@@ -17,7 +17,7 @@ namespace BrinoRen.Tests
         private static string Day(int offset) => DateTime.Today.AddDays(offset).ToString("yyyy-MM-dd");
 
         // Books and pays one seat on today's 08:00 Central Town -> North Town bus, over HTTP as
-        // API.md describes: GetSeat, ConfirmSeat, UpdateSeat.
+        // the app's purchase services make them: GetSeat, ConfirmSeat, UpdateSeat.
         private void BookPaidSeatToday(string name, string contact)
         {
             var trip = "CT-NT-" + Today.Replace("-", "") + "-0800";

@@ -79,6 +79,8 @@ namespace BrinoRen.Views
             proceedPanelStyle.Setters.Add(new Setter { Property = Grid.RowSpacingProperty, Value = 0d });
             resources.Add("ProceedPanelStyle", proceedPanelStyle);
 
+            SetValue(ViewModelLocator.AutoWireViewModelProperty, true);
+
             var title = new OnPlatform<string>();
             title.Platforms.Add(new On
             {

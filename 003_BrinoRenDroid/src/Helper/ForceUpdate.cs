@@ -8,7 +8,7 @@ namespace BrinoRen.Droid.Helper
     public class ForceUpdate : IForceUpdate
     {
         /// <summary>
-        /// The installed version as major.minor, e.g. "1.0" (the manifest's versionName).
+        /// The installed version as major.minor, e.g. "1.0" (the assembly's version).
         /// </summary>
         public string Version => GetType().Assembly.GetName().Version.ToString(2);
 
