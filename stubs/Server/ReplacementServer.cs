@@ -1,6 +1,6 @@
-// Stand-in for the app's booking web server and GPS tracking server, for the calls the app's services make: a loopback
-// HttpListener that answers every call from seed.json and from the holds, bookings, payments,
-// mails and releases it has received.
+// Stand-in for the app's booking web server and GPS tracking server, for the calls the app's
+// services make: a loopback HttpListener that answers every call from seed.json and from the
+// holds, bookings, payments, mails and releases it has received.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

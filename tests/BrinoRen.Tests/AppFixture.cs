@@ -40,7 +40,8 @@ namespace BrinoRen.Tests
         public static DateTime MalaysianToday => DateTime.UtcNow.AddHours(8).Date;
 
         /// <summary>
-        /// Calls the booking server directly, signed as the app signs it: operator code and the MD5 of client id, secret, hashOn and the server's date.
+        /// Calls the booking server directly, signed as the app signs it: operator code and the MD5
+        /// of client id, secret, hashOn and the server's date.
         /// </summary>
         public JObject Call(string path, string hashOn, string query)
         {
