@@ -1,6 +1,8 @@
 using System;
 using System.Globalization;
+using System.Net;
 using System.Net.Http;
+using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
 using BrinoRen.Launcher;
@@ -49,6 +51,16 @@ namespace BrinoRen.Tests
             var hash = Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(
                 seed.ClientId + seed.ClientSecret + hashOn + MalaysianToday.ToString("yyyyMMdd", CultureInfo.InvariantCulture)))).ToLowerInvariant();
             return JObject.Parse(Http.GetStringAsync($"{Server.BaseAddress}{path}?operatorcode={seed.ClientId}&hashcode={hash}&{query}").Result);
+        }
+
+        /// <summary>A loopback address where nothing listens.</summary>
+        public static string UnreachableAddress()
+        {
+            var closed = new TcpListener(IPAddress.Loopback, 0);
+            closed.Start();
+            var port = ((IPEndPoint)closed.LocalEndpoint).Port;
+            closed.Stop();
+            return $"http://127.0.0.1:{port}/";
         }
 
         private static readonly HttpClient Http = new HttpClient();

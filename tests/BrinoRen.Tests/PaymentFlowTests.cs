@@ -8,6 +8,7 @@ using BrinoRen.Launcher;
 using BrinoRen.Services.GetSeat;
 using BrinoRen.ViewModels.Base;
 using Com.Norvevo;
+using Rg.Plugins.Popup.Services;
 using Xunit;
 
 namespace BrinoRen.Tests
@@ -28,6 +29,9 @@ namespace BrinoRen.Tests
         {
             _app.Server.Log = null;
             NorveVoIH.Instance.PaysForTest = false;
+            // The popup stack outlives a start, as a new process would not.
+            while (PopupNavigation.Instance.PopupStack.Count > 0)
+                PopupNavigation.Instance.PopAsync();
         }
 
         private static string Day(int days) => DateTime.Today.AddDays(days).ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
@@ -44,6 +48,34 @@ namespace BrinoRen.Tests
             screen.Run("tap NEXT");
             foreach (var seat in seats)
                 screen.Run("tap " + seat);
+            return Passenger(screen);
+        }
+
+        // Two-way: Central Town to North Town (08:00, seat 3A) and back from `from` a day later,
+        // on its trip row `trip`, with the return seat if it has seats; returns the confirm page.
+        private static string ToTwoWayConfirmPage(Screen screen, string from, int trip, int days, string returnSeat = null)
+        {
+            screen.Run("pick From Central Town");
+            screen.Run("pick TO North Town");
+            screen.Run($"date 1 {Day(days)}");
+            screen.Run("tap TWO-WAY");
+            screen.Run("pick #3 " + from);
+            screen.Run("pick #4 Central Town");
+            screen.Run($"date 2 {Day(days + 1)}");
+            screen.Run("tap NEXT");
+            screen.Run("select 1");
+            screen.Run("tap RETURN");
+            screen.Run($"select {trip}");
+            screen.Run("tap NEXT");
+            screen.Run("tap 3A");
+            screen.Run("tap RETURN");
+            if (returnSeat != null)
+                screen.Run("tap " + returnSeat);
+            return Passenger(screen);
+        }
+
+        private static string Passenger(Screen screen)
+        {
             screen.Run("tap CONFIRM");
             screen.Run("type Your Name Ann Lee");
             screen.Run("type Email ann@example.com");
@@ -60,15 +92,28 @@ namespace BrinoRen.Tests
             return screen.Run("tap NEXT");
         }
 
+        // A trip without seat choice that allows the group discount.
         [Fact]
-        public void ConfirmPageShowsTheTripPassengerAndGroupDiscount()
+        public void ConfirmPageShowsTheTripPassengerAndGroupDiscountAndASeatlessTripPays()
         {
-            var confirm = ToConfirmPage(_app.StartApp(), "South Town", 40, 5);
+            var screen = _app.StartApp();
+            var confirm = ToConfirmPage(screen, "South Town", 40, 5);
 
             Assert.Contains("Central Town To South Town", confirm);
             Assert.Contains("Ann Lee\nEmail Address\nann@example.com\nContact Number\n0123456789", confirm);
             // 5 adults at 40.00 reach the group of 5: 5 % off 200.00.
             Assert.Contains("Discount\n10.00\nGrand Total\n190.00", confirm);
+            Assert.Contains("PAYMENT MerchantCode=", Pay(screen));
+        }
+
+        // Back from South Town: a return trip without seat choice, nor group discount.
+        [Fact]
+        public void TwoWayWithASeatlessReturnPays()
+        {
+            var screen = _app.StartApp();
+            ToTwoWayConfirmPage(screen, "South Town", 1, 46);
+
+            Assert.Contains("PAYMENT MerchantCode=", Pay(screen));
         }
 
         [Fact]
@@ -128,6 +173,17 @@ namespace BrinoRen.Tests
             Assert.Equal("0", (await ViewModelLocator.Resolve<IGetSeatService>().GetSeatAllowAsync(trip, 1, 1, "&SeatID=RC_0301&SeatDeck=1", false)).Status);
 
             Assert.Contains("[3A]", Pay(screen));
+        }
+
+        [Fact]
+        public async Task AReturnSeatTakenMeanwhileIsNamedFromTheReturnBus()
+        {
+            var screen = _app.StartApp();
+            ToTwoWayConfirmPage(screen, "North Town", 2, 47, "L1B");
+            var trip = $"NT-CT-{DateTime.Today.AddDays(48):yyyyMMdd}-2200";
+            Assert.Equal("0", (await ViewModelLocator.Resolve<IGetSeatService>().GetSeatAllowAsync(trip, 1, 1, "&SeatID=RC_0104&SeatDeck=2", false)).Status);
+
+            Assert.Contains("[L1B]", Pay(screen));
         }
 
         [Fact]

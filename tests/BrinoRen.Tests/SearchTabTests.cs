@@ -133,24 +133,33 @@ namespace BrinoRen.Tests
             Assert.Contains($"2. Booking Number | {older.Seats[1]["SeatTicketNo"]}", detail);
         }
 
+        // On a device set to German, whose month abbreviations differ from the server's.
         [Fact]
         public void PrintAndPrintAllSaveThePdfToDownloadsAndOpenIt()
         {
             var booking = BuyTickets("Lee", 28);
             var file = Downloaded(booking.RefNo);
             File.Delete(file);
-            var screen = OpenHistory(booking);
-            screen.Run("tap RECORD");
-            screen.Run("select 1");
+            CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                var screen = OpenHistory(booking);
+                screen.Run("tap RECORD");
+                screen.Run("select 1");
 
-            screen.Run("select 2");
-            Assert.Contains("OPEN content://com.BeldeRia.BrinoRen.com.BeldeRia.BrinoRen.provider/root" + file, screen.Run("tap PRINT"));
-            var one = File.ReadAllText(file);
-            Assert.StartsWith("%PDF", one);
-            Assert.Contains("/Count 1", one);
+                screen.Run("select 2");
+                Assert.Contains("OPEN content://com.BeldeRia.BrinoRen.com.BeldeRia.BrinoRen.provider/root" + file, screen.Run("tap PRINT"));
+                var one = File.ReadAllText(file);
+                Assert.StartsWith("%PDF", one);
+                Assert.Contains("/Count 1", one);
 
-            Assert.Contains("OPEN content://", screen.Run("tap PRINT ALL"));
-            Assert.Contains("/Count 2", File.ReadAllText(file));
+                Assert.Contains("OPEN content://", screen.Run("tap PRINT ALL"));
+                Assert.Contains("/Count 2", File.ReadAllText(file));
+            }
+            finally
+            {
+                CultureInfo.DefaultThreadCurrentCulture = null;
+            }
         }
 
         // PRINT with no ticket chosen asks for one; a ticket dated before the server's date has

@@ -1,6 +1,4 @@
 using System;
-using System.Net;
-using System.Net.Sockets;
 using BrinoRen.Helpers;
 using BrinoRen.Launcher;
 using Xunit;
@@ -54,6 +52,30 @@ namespace BrinoRen.Tests
             Assert.Equal(forced, Settings.IsForceUpdate);
         }
 
+        // A version that is not a plain number ends the check: the language switch still works.
+        [Fact]
+        public void StartWithAVersionThatIsNotANumberLeavesTheLanguageSwitchWorking()
+        {
+            SetVersion("1.0.1", false, false);
+            var screen = _app.StartApp();
+
+            Assert.DoesNotContain("ERROR", screen.Show());
+            Assert.Contains("tabs: [购票]", screen.Run("tap 中"));
+        }
+
+        [Fact]
+        public void UnderMaintenanceNextTellsOfItInsteadOfListingTrips()
+        {
+            SetVersion("1.0", false, true);
+            var screen = _app.StartApp();
+            screen.Run("pick From Central Town");
+            screen.Run("pick TO North Town");
+
+            var next = screen.Run("tap NEXT");
+            Assert.Contains("ALERT BrinoRen is under maintenance", next);
+            Assert.DoesNotContain("PurchaseTripView", next);
+        }
+
         [Fact]
         public void PurchaseFromPickerLoadsAndChoosingFromFillsTo()
         {
@@ -67,10 +89,7 @@ namespace BrinoRen.Tests
         [Fact]
         public void LostConnectionThenRetryLoadsTheListsOnceTheServerIsBack()
         {
-            var closed = new TcpListener(IPAddress.Loopback, 0);
-            closed.Start();
-            GlobalSetting.Instance.BookingBaseAddress = $"http://127.0.0.1:{((IPEndPoint)closed.LocalEndpoint).Port}/";
-            closed.Stop();
+            GlobalSetting.Instance.BookingBaseAddress = AppFixture.UnreachableAddress();
             var screen = Screen.Start();
 
             var lost = screen.Show();

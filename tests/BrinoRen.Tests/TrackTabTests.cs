@@ -1,15 +1,35 @@
 using System;
 using System.Linq;
+using BrinoRen.Launcher;
+using BrinoRen.Server;
 using Xunit;
 
 namespace BrinoRen.Tests
 {
     [Collection("App")]
-    public class TrackTabTests
+    public class TrackTabTests : IDisposable
     {
         private readonly AppFixture _app;
+        private readonly string _password;
+        private readonly VehicleSeed _shortNumber = new VehicleSeed { VehNoF = "BRN1", SystemNo = "89999", Latitude = "0", Longitude = "0" };
 
-        public TrackTabTests(AppFixture app) => _app = app;
+        // The GPS password holds characters that a query reserves, and the fleet list starts with
+        // a number shorter than a registration.
+        public TrackTabTests(AppFixture app)
+        {
+            _app = app;
+            var gps = _app.Server.Seed.Gps;
+            _password = gps.Password;
+            gps.Password = "Gps&Local+2024";
+            gps.Motorcades[0].Vehicles.Insert(0, _shortNumber);
+        }
+
+        public void Dispose()
+        {
+            _app.Server.Seed.Gps.Password = _password;
+            _app.Server.Seed.Gps.Motorcades[0].Vehicles.Remove(_shortNumber);
+            GlobalSetting.Instance.GpsBaseAddress = _app.Server.BaseAddress;
+        }
 
         // The server's today (Malaysian time).
         private static string Today => AppFixture.MalaysianToday.ToString("yyyy-MM-dd");
@@ -26,21 +46,40 @@ namespace BrinoRen.Tests
             Assert.Equal("0", (string)_app.Call("UpdateSeat", block, $"blockID={block}&RefNo={refNo}")["Status"]);
         }
 
-        [Fact]
-        public void ByPassengerListsTheTripsAndOpensTheBusPosition()
+        // That passenger's track form, filled in.
+        private Screen TrackPassengerToday(string name, string contact)
         {
-            BookPaidSeatToday("Track Passenger", "0198765432");
+            BookPaidSeatToday(name, contact);
             var screen = _app.StartApp();
             screen.Run("tab TRACK");
             screen.Run("tap BY PASSENGER");
-            screen.Run("type #1 Track Passenger");
-            screen.Run("type #2 0198765432");
+            screen.Run("type #1 " + name);
+            screen.Run("type #2 " + contact);
             screen.Run("date 1 " + Today);
+            return screen;
+        }
+
+        [Fact]
+        public void ByPassengerListsTheTripsAndOpensTheBusPosition()
+        {
+            var screen = TrackPassengerToday("Track Passenger", "0198765432");
 
             var list = screen.Run("tap NEXT");
             Assert.Contains("== TrackListView ==", list);
             Assert.Contains("1. BRN1001 | Departure: | Central Town | 08:00 | Arrival: | North Town | 12:00", list);
             Assert.Contains("OPEN https://www.google.com/maps/search/?api=1&query=3.1390,101.6869", screen.Run("select 1"));
+        }
+
+        [Fact]
+        public void ByPassengerWithTheGpsServerOutOfReachTellsOfTheLostConnection()
+        {
+            var screen = TrackPassengerToday("Track Unreached", "0191111111");
+            GlobalSetting.Instance.GpsBaseAddress = AppFixture.UnreachableAddress();
+
+            var list = screen.Run("tap NEXT");
+            Assert.Contains("ALERT ERROR: Unable to make connection with our server", list);
+            Assert.Contains("== TrackListView ==", list);
+            Assert.Contains("ALERT ERROR: Unable to make connection with our server", screen.Run("select 1"));
         }
 
         [Fact]

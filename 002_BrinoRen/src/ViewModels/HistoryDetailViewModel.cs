@@ -164,54 +164,146 @@ namespace BrinoRen.ViewModels
 
             IsBusy = true;
 
-            // Storage permission is checked first and requested only if not yet granted. The
-            // rationale alert appears only when the platform reports that one should be shown
-            // before asking again.
-            var status = await CrossPermissions.Current.CheckPermissionStatusAsync(Permission.Storage);
-            if (status != PermissionStatus.Granted)
+            try
             {
-                if (await CrossPermissions.Current.ShouldShowRequestPermissionRationaleAsync(Permission.Storage))
+                // Storage permission is checked first and requested only if not yet granted. The
+                // rationale alert appears only when the platform reports that one should be shown
+                // before asking again.
+                var status = await CrossPermissions.Current.CheckPermissionStatusAsync(Permission.Storage);
+                if (status != PermissionStatus.Granted)
                 {
-                    await DialogService.ShowAlertAsync("Need access to storage to display pdf ticket.", "Please allow permission for storage.", "Ok");
+                    if (await CrossPermissions.Current.ShouldShowRequestPermissionRationaleAsync(Permission.Storage))
+                    {
+                        await DialogService.ShowAlertAsync("Need access to storage to display pdf ticket.", "Please allow permission for storage.", "Ok");
+                    }
+
+                    var results = await CrossPermissions.Current.RequestPermissionsAsync(Permission.Storage);
+                    // The request result replaces the checked status, so the branch below acts on
+                    // the user's latest answer.
+                    status = results[Permission.Storage];
                 }
 
-                var results = await CrossPermissions.Current.RequestPermissionsAsync(Permission.Storage);
-                // The request result replaces the checked status, so the branch below acts on the
-                // user's latest answer.
-                status = results[Permission.Storage];
+                if (status == PermissionStatus.Granted)
+                {
+                    // Connectivity is checked before the server date call, so an offline device
+                    // gets the lost-connection alert instead of a failed request.
+                    if (DependencyService.Get<ICheckConnection>().CheckConnectivity())
+                    {
+                        GetServerDateItem = await _getServerDateService.GetServerDateAsync();
+
+                        // Any status other than "0" ends the download silently, with no alert to
+                        // the user.
+                        if (GetServerDateItem.Status == "0")
+                        {
+                            if (SelectedTicketItem != null)
+                            {
+                                // The server date is reformatted to "dd-MMM-yyyy" and parsed again,
+                                // so only its calendar day is kept; both dates are read in the
+                                // invariant culture, whatever the device's.
+                                DateTime date = DateTime.Parse(DateTime.Parse(GetServerDateItem.TodayDate, CultureInfo.InvariantCulture).ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
+                                DateTime ticketDate = DateTime.Parse(SelectedTicketItem.Date, CultureInfo.InvariantCulture);
+
+                                // A ticket dated today still counts as valid; only a date strictly
+                                // before the server's day is reported as expired. The server date
+                                // is used instead of the device clock.
+                                if (ticketDate.Date >= date.Date)
+                                {
+
+                                    var item = await _generatePdfService.GetPdfAsync(SelectedTicketItem.BookingNo, SelectedTicketItem.ConfirmationNo, SelectedTicketItem.LockID, "1");
+
+                                    if (item.Status == "0")
+                                    {
+                                        await _generatePdfService.GeneratePdf(item.PdfByte, SelectedTicketItem.ConfirmationNo + ".pdf");
+                                    }
+                                    else if (item.Status == null)
+                                    {
+                                        await DialogService.ShowAlertAsync(AppResources.FailedGeneratePDF, AppResources.FailedHeader, AppResources.FailedOk);
+                                    }
+                                    else
+                                    {
+                                        await DialogService.ShowAlertAsync(AppResources.FailedGeneratePDF, AppResources.FailedHeader, AppResources.FailedOk);
+                                    }
+                                }
+                                else
+                                {
+                                    await DialogService.ShowAlertAsync(AppResources.WarningTicketExpired, AppResources.WarningHeader, AppResources.WarningOk);
+                                }
+                            }
+                            else
+                            {
+                                await DialogService.ShowAlertAsync(AppResources.WarningTicketNotSelect, AppResources.WarningHeader, AppResources.WarningOk);
+                            }
+                        }
+                    }
+                    else
+                    {
+                        await DialogService.ShowAlertAsync(AppResources.ErrorLostConnectionToServer, AppResources.WarningHeader, AppResources.WarningOk);
+                    }
+                }
+                else
+                {
+                    await DialogService.ShowAlertAsync("Access to storage denied. Can't display pdf ticket.", "Access denied.", "Ok");
+                }
+            }
+            finally
+            {
+                IsBusy = false;
+            }
+        }
+
+        async Task PrintAll()
+        {
+            if (IsBusy)
+            {
+                return;
             }
 
-            if (status == PermissionStatus.Granted)
+            IsBusy = true;
+
+            try
             {
-                // Connectivity is checked before the server date call, so an offline device gets
-                // the lost-connection alert instead of a failed request.
-                if (DependencyService.Get<ICheckConnection>().CheckConnectivity())
+                var status = await CrossPermissions.Current.CheckPermissionStatusAsync(Permission.Storage);
+                if (status != PermissionStatus.Granted)
                 {
-                    GetServerDateItem = await _getServerDateService.GetServerDateAsync();
-
-                    // Any status other than "0" ends the download silently, with no alert to the
-                    // user.
-                    if (GetServerDateItem.Status == "0")
+                    if (await CrossPermissions.Current.ShouldShowRequestPermissionRationaleAsync(Permission.Storage))
                     {
-                        if (SelectedTicketItem != null)
-                        {
-                            // The server date is reformatted to "dd-MMM-yyyy" and parsed again
-                            // with the invariant culture, so only its calendar day is kept; the
-                            // ticket date below is parsed with the current culture.
-                            DateTime date = DateTime.Parse(DateTime.Parse(GetServerDateItem.TodayDate).ToString("dd-MMM-yyyy"), CultureInfo.InvariantCulture);
-                            DateTime ticketDate = DateTime.Parse(SelectedTicketItem.Date);
+                        await DialogService.ShowAlertAsync("Need access to storage to display pdf ticket.", "Please allow permission for storage.", "Ok");
+                    }
 
-                            // A ticket dated today still counts as valid; only a date strictly
-                            // before the server's day is reported as expired. The server date is
-                            // used instead of the device clock.
-                            if (ticketDate.Date >= date.Date)
+                    var results = await CrossPermissions.Current.RequestPermissionsAsync(Permission.Storage);
+                    status = results[Permission.Storage];
+                }
+
+                if (status == PermissionStatus.Granted)
+                {
+                    if (DependencyService.Get<ICheckConnection>().CheckConnectivity())
+                    {
+                        GetServerDateItem = await _getServerDateService.GetServerDateAsync();
+
+                        // When the server date call returns any status other than "0", no alert is
+                        // shown and the method just clears IsBusy.
+                        if (GetServerDateItem.Status == "0")
+                        {
+                            DateTime date = DateTime.Parse(DateTime.Parse(GetServerDateItem.TodayDate, CultureInfo.InvariantCulture).ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
+                            // TicketItemList is assumed non-empty here. With no tickets, or before
+                            // Refresh has run, indexing [0] throws.
+                            DateTime ticketDate = DateTime.Parse(TicketItemList[0].Date, CultureInfo.InvariantCulture);
+                            DateTime lastTicketDate = DateTime.Parse(TicketItemList[TicketItemList.Count - 1].Date, CultureInfo.InvariantCulture);
+
+                            // The download goes ahead if either the first or the last ticket is not
+                            // yet past. For a round trip, an outbound ticket in the past with a
+                            // future return still passes this check.
+                            if (ticketDate.Date >= date.Date || lastTicketDate.Date >= date.Date)
                             {
 
-                                var item = await _generatePdfService.GetPdfAsync(SelectedTicketItem.BookingNo, SelectedTicketItem.ConfirmationNo, SelectedTicketItem.LockID, "1");
+                                // The booking, confirmation and lock values of the first ticket
+                                // stand for the whole package; "2" asks for all tickets, while
+                                // Print passes "1" for a single one.
+                                var item = await _generatePdfService.GetPdfAsync(TicketItemList[0].BookingNo, TicketItemList[0].ConfirmationNo, TicketItemList[0].LockID, "2");
 
                                 if (item.Status == "0")
                                 {
-                                    await _generatePdfService.GeneratePdf(item.PdfByte, SelectedTicketItem.ConfirmationNo + ".pdf");
+                                    await _generatePdfService.GeneratePdf(item.PdfByte, TicketItemList[0].ConfirmationNo + ".pdf");
                                 }
                                 else if (item.Status == null)
                                 {
@@ -227,103 +319,21 @@ namespace BrinoRen.ViewModels
                                 await DialogService.ShowAlertAsync(AppResources.WarningTicketExpired, AppResources.WarningHeader, AppResources.WarningOk);
                             }
                         }
-                        else
-                        {
-                            await DialogService.ShowAlertAsync(AppResources.WarningTicketNotSelect, AppResources.WarningHeader, AppResources.WarningOk);
-                        }
                     }
-                }
-                else
-                {
-                    await DialogService.ShowAlertAsync(AppResources.ErrorLostConnectionToServer, AppResources.WarningHeader, AppResources.WarningOk);
-                }
-            }
-            else
-            {
-                await DialogService.ShowAlertAsync("Access to storage denied. Can't display pdf ticket.", "Access denied.", "Ok");
-            }
-
-            IsBusy = false;
-        }
-
-        async Task PrintAll()
-        {
-            if (IsBusy)
-            {
-                return;
-            }
-
-            IsBusy = true;
-
-            var status = await CrossPermissions.Current.CheckPermissionStatusAsync(Permission.Storage);
-            if (status != PermissionStatus.Granted)
-            {
-                if (await CrossPermissions.Current.ShouldShowRequestPermissionRationaleAsync(Permission.Storage))
-                {
-                    await DialogService.ShowAlertAsync("Need access to storage to display pdf ticket.", "Please allow permission for storage.", "Ok");
-                }
-
-                var results = await CrossPermissions.Current.RequestPermissionsAsync(Permission.Storage);
-                status = results[Permission.Storage];
-            }
-
-            if (status == PermissionStatus.Granted)
-            {
-                if (DependencyService.Get<ICheckConnection>().CheckConnectivity())
-                {
-                    GetServerDateItem = await _getServerDateService.GetServerDateAsync();
-
-                    // When the server date call returns any status other than "0", no alert is
-                    // shown and the method just clears IsBusy.
-                    if (GetServerDateItem.Status == "0")
+                    else
                     {
-                        DateTime date = DateTime.Parse(DateTime.Parse(GetServerDateItem.TodayDate).ToString("dd-MMM-yyyy"), CultureInfo.InvariantCulture);
-                        // TicketItemList is assumed non-empty here. With no tickets, or before
-                        // Refresh has run, indexing [0] throws.
-                        DateTime ticketDate = DateTime.Parse(TicketItemList[0].Date);
-                        DateTime lastTicketDate = DateTime.Parse(TicketItemList[TicketItemList.Count - 1].Date);
-
-                        // The download goes ahead if either the first or the last ticket is not
-                        // yet past. For a round trip, an outbound ticket in the past with a future
-                        // return still passes this check.
-                        if (ticketDate.Date >= date.Date || lastTicketDate.Date >= date.Date)
-                        {
-
-                            // The booking, confirmation and lock values of the first ticket stand
-                            // for the whole package; "2" asks for all tickets, while Print passes
-                            // "1" for a single one.
-                            var item = await _generatePdfService.GetPdfAsync(TicketItemList[0].BookingNo, TicketItemList[0].ConfirmationNo, TicketItemList[0].LockID, "2");
-
-                            if (item.Status == "0")
-                            {
-                                await _generatePdfService.GeneratePdf(item.PdfByte, TicketItemList[0].ConfirmationNo + ".pdf");
-                            }
-                            else if (item.Status == null)
-                            {
-                                await DialogService.ShowAlertAsync(AppResources.FailedGeneratePDF, AppResources.FailedHeader, AppResources.FailedOk);
-                            }
-                            else
-                            {
-                                await DialogService.ShowAlertAsync(AppResources.FailedGeneratePDF, AppResources.FailedHeader, AppResources.FailedOk);
-                            }
-                        }
-                        else
-                        {
-                            await DialogService.ShowAlertAsync(AppResources.WarningTicketExpired, AppResources.WarningHeader, AppResources.WarningOk);
-                        }
+                        await DialogService.ShowAlertAsync(AppResources.ErrorLostConnectionToServer, AppResources.WarningHeader, AppResources.WarningOk);
                     }
                 }
                 else
                 {
-                    await DialogService.ShowAlertAsync(AppResources.ErrorLostConnectionToServer, AppResources.WarningHeader, AppResources.WarningOk);
+                    await DialogService.ShowAlertAsync("Access to storage denied. Can't display pdf ticket.", "Access denied.", "Ok");
                 }
             }
-            else
+            finally
             {
-                await DialogService.ShowAlertAsync("Access to storage denied. Can't display pdf ticket.", "Access denied.", "Ok");
+                IsBusy = false;
             }
-
-            IsBusy = false;
         }
 
         private void Nothing()

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using BrinoRen.Helpers;
@@ -56,49 +57,37 @@ namespace BrinoRen.ViewModels
         public async override Task InitializeAsync(object navigationData)
         {
             // Stays true until the end, so the language commands do nothing while the check or a
-            // prompt is pending.
+            // prompt is pending; a failed check ends it too.
             IsBusy = true;
 
-			if (navigationData is TabParameter) {
-				var parameters = (TabParameter)navigationData;
-				var index = parameters.TabIndex;
-				MessagingCenter.Send(this, "ChangeTab", index);
-			}
-			else {
-				if (DependencyService.Get<ICheckConnection>().CheckConnectivity()) {
-					GetVersionItem UpdatVersion = await _getVersionService.GetVersionAsync();
-					// Prompts appear only when Status is "0". Any other status, or no connection,
-					// skips them all.
-					if (UpdatVersion.Status == "0") {
-						if (Device.RuntimePlatform == Device.iOS ? UpdatVersion.IsUpdating : UpdatVersion.IsUpdating) {
-							Settings.IsUpdating = true;
-							await DependencyService.Get<IForceUpdate>().IsUpdating(
-								AppResources.UpdateMaintenance,
-								AppResources.Updating,
-								AppResources.UpdateBack
-							);
-						}
-						else {
-							Settings.IsUpdating = false;
-							// Only the version number is chosen per platform.
-							var version = Device.RuntimePlatform == Device.iOS ? UpdatVersion.VersionNumber : UpdatVersion.VersionNumberAndroid;
-							var force = Device.RuntimePlatform == Device.iOS ? UpdatVersion.ForceUpdate : UpdatVersion.ForceUpdate;
-							// Any version mismatch with ForceUpdate set forces the update, even if
-							// the installed number is higher.
-							if (DependencyService.Get<IForceUpdate>().Version != version && force != false) {
-								Settings.IsForceUpdate = true;
-								await DependencyService.Get<IForceUpdate>().UpdateApp(
-									AppResources.UpdateHeader,
-									AppResources.UpdateForce,
-									AppResources.UpdateYes,
-									AppResources.UpdateNo
+			try {
+				if (navigationData is TabParameter) {
+					var parameters = (TabParameter)navigationData;
+					var index = parameters.TabIndex;
+					MessagingCenter.Send(this, "ChangeTab", index);
+				}
+				else {
+					if (DependencyService.Get<ICheckConnection>().CheckConnectivity()) {
+						GetVersionItem UpdatVersion = await _getVersionService.GetVersionAsync();
+						// Prompts appear only when Status is "0". Any other status, or no connection,
+						// skips them all.
+						if (UpdatVersion.Status == "0") {
+							if (Device.RuntimePlatform == Device.iOS ? UpdatVersion.IsUpdating : UpdatVersion.IsUpdating) {
+								Settings.IsUpdating = true;
+								await DependencyService.Get<IForceUpdate>().IsUpdating(
+									AppResources.UpdateMaintenance,
+									AppResources.Updating,
+									AppResources.UpdateBack
 								);
 							}
-							else if (DependencyService.Get<IForceUpdate>().Version != version) {
-								// Both strings must parse as doubles or this throws. For example,
-								// 1.5 against 1.2 differs by 0.3 and forces the update, while 1.3
-								// against 1.2 only offers it.
-								if ((Convert.ToDouble(version) - Convert.ToDouble(DependencyService.Get<IForceUpdate>().Version)) > 0.2) {
+							else {
+								Settings.IsUpdating = false;
+								// Only the version number is chosen per platform.
+								var version = Device.RuntimePlatform == Device.iOS ? UpdatVersion.VersionNumber : UpdatVersion.VersionNumberAndroid;
+								var force = Device.RuntimePlatform == Device.iOS ? UpdatVersion.ForceUpdate : UpdatVersion.ForceUpdate;
+								// Any version mismatch with ForceUpdate set forces the update, even if
+								// the installed number is higher.
+								if (DependencyService.Get<IForceUpdate>().Version != version && force != false) {
 									Settings.IsForceUpdate = true;
 									await DependencyService.Get<IForceUpdate>().UpdateApp(
 										AppResources.UpdateHeader,
@@ -107,19 +96,37 @@ namespace BrinoRen.ViewModels
 										AppResources.UpdateNo
 									);
 								}
-								else {
-									Settings.IsForceUpdate = false;
-									await DependencyService.Get<IForceUpdate>().UpdateAppNotForce(
-										AppResources.UpdateHeader,
-										AppResources.UpdateNotForce,
-										AppResources.UpdateYes,
-										AppResources.UpdateNo
-									);
+								else if (DependencyService.Get<IForceUpdate>().Version != version) {
+									// Both strings are read as invariant numbers; one that is not a number
+									// ends the check. For example, 1.5 against 1.2 differs by 0.3 and forces
+									// the update, while 1.3 against 1.2 only offers it.
+									if ((Convert.ToDouble(version, CultureInfo.InvariantCulture) - Convert.ToDouble(DependencyService.Get<IForceUpdate>().Version, CultureInfo.InvariantCulture)) > 0.2) {
+										Settings.IsForceUpdate = true;
+										await DependencyService.Get<IForceUpdate>().UpdateApp(
+											AppResources.UpdateHeader,
+											AppResources.UpdateForce,
+											AppResources.UpdateYes,
+											AppResources.UpdateNo
+										);
+									}
+									else {
+										Settings.IsForceUpdate = false;
+										await DependencyService.Get<IForceUpdate>().UpdateAppNotForce(
+											AppResources.UpdateHeader,
+											AppResources.UpdateNotForce,
+											AppResources.UpdateYes,
+											AppResources.UpdateNo
+										);
+									}
 								}
 							}
 						}
 					}
 				}
+			}
+			catch (Exception) {
+				// A check that fails (a version that is not a number, say) skips its prompts, as a
+				// status other than "0" does.
 			}
 
             await base.InitializeAsync(navigationData);

@@ -669,12 +669,12 @@ namespace BrinoRen.ViewModels
                         TripInfo1 = DepartReturnSeatItemList[AppConstants.SeatListIndexZero].SelectedTripInfo;
                         SeatSelected1 = DepartReturnSeatItemList[AppConstants.SeatListIndexZero].SeatSelected;
 
-                        // A trip flagged AllowGroupDiscount or IsEarlyBird gets no group discount
-                        // here. The group percentage applies only when the passenger total reaches
-                        // the threshold from the service. For example, with OneWayCount 5 and
-                        // OneWayPercentage 10, a group of 5 gets 10 and a group of 4 gets
-                        // NoDiscount.
-                        if (DepartReturnSeatItemList[AppConstants.SeatListIndexZero].SearchTripInfo.AllowGroupDiscount)
+                        // A trip not flagged AllowGroupDiscount, or flagged IsEarlyBird, gets no
+                        // group discount here. The group percentage applies only when the passenger
+                        // total reaches the threshold from the service. For example, with
+                        // OneWayCount 5 and OneWayPercentage 10, a group of 5 gets 10 and a group
+                        // of 4 gets NoDiscount.
+                        if (!DepartReturnSeatItemList[AppConstants.SeatListIndexZero].SearchTripInfo.AllowGroupDiscount)
                         {
                             DiscountPercentage = AppConstants.NoDiscount;
                         }
@@ -718,7 +718,7 @@ namespace BrinoRen.ViewModels
 
                         // On return trips each leg is judged on its own against the two-way
                         // threshold. So one leg can be discounted while the other is not.
-                        if (DepartReturnSeatItemList[AppConstants.SeatListIndexZero].SearchTripInfo.AllowGroupDiscount)
+                        if (!DepartReturnSeatItemList[AppConstants.SeatListIndexZero].SearchTripInfo.AllowGroupDiscount)
                         {
                             DiscountPercentage = AppConstants.NoDiscount;
                         }
@@ -735,7 +735,7 @@ namespace BrinoRen.ViewModels
                             DiscountPercentage = AppConstants.NoDiscount;
                         }
 
-                        if (DepartReturnSeatItemList[AppConstants.SeatListIndexOne].SearchTripInfo.AllowGroupDiscount)
+                        if (!DepartReturnSeatItemList[AppConstants.SeatListIndexOne].SearchTripInfo.AllowGroupDiscount)
                         {
                             DiscountReturnPercentage = AppConstants.NoDiscount;
                         }
@@ -847,6 +847,7 @@ namespace BrinoRen.ViewModels
                             if (GetSeatNotAllow1.Status == "0")
                             {
                                 BlockID = GetSeatNotAllow1.BlockID;
+                                CanPass = true;
                             }
                             else if (GetSeatNotAllow1.Status == null)
                             {
@@ -901,7 +902,7 @@ namespace BrinoRen.ViewModels
                                         await _releaseAndCancelSeatService.ReleaseSeatAsync(BlockID, "", "", "");
                                         BlockID = "";
                                         CanPass = false;
-                                        await ExtractError(GetSeatAllow2.Status, GetSeatAllow2.Message, 1);
+                                        await ExtractError(GetSeatAllow2.Status, GetSeatAllow2.Message, 2);
                                     }
                                 }
                                 else
@@ -911,12 +912,10 @@ namespace BrinoRen.ViewModels
                                     if (GetSeatNotAllow2.Status == "0")
                                     {
                                         BlockID = GetSeatNotAllow2.BlockID;
+                                        CanPass = true;
                                     }
                                     else if(GetSeatNotAllow2.Status == null)
                                     {
-                                        // On these not-allow paths CanPass is left as it was. The
-                                        // check after the holds depends on whatever value it
-                                        // already had.
                                         await _releaseAndCancelSeatService.ReleaseSeatAsync(BlockID, "", "", "");
                                         IsLostConnection = true;
                                     }
@@ -980,6 +979,7 @@ namespace BrinoRen.ViewModels
                                     if (GetSeatNotAllow2.Status == "0")
                                     {
                                         BlockID = GetSeatNotAllow2.BlockID;
+                                        CanPass = true;
                                     }
                                     else if (GetSeatNotAllow2.Status == null)
                                     {
@@ -1009,9 +1009,7 @@ namespace BrinoRen.ViewModels
                     }
 
                     // Confirmation goes ahead only if a block was obtained, the hold step set
-                    // CanPass, and no connection or server error was flagged. CanPass is never
-                    // reset at the start of this method, so the value from an earlier attempt can
-                    // still count here.
+                    // CanPass, and no connection or server error was flagged.
                     if (BlockID != "" && CanPass && !IsLostConnection)
                     {
                         // The infant count and dates come from the depart item and are sent with
@@ -1253,15 +1251,13 @@ namespace BrinoRen.ViewModels
                         output += ",";
                     }
 
-                    // Both branches build the message from the depart wording. Only the seat-name
-                    // grid chosen by "way" differs.
                     if (way == 1)
                     {
                         CantPassMsg = AppResources.WarningDepartSeatNotAvailable + " [" + output.TrimEnd(',') + "]";
                     }
                     else
                     {
-                        CantPassMsg = AppResources.WarningDepartSeatNotAvailable + " [" + output.TrimEnd(',') + "]";
+                        CantPassMsg = AppResources.WarningReturnSeatNotAvailable + " [" + output.TrimEnd(',') + "]";
                     }
 
                     break;
@@ -1383,8 +1379,8 @@ namespace BrinoRen.ViewModels
 
         private void ChangeTabColor()
         {
-            // While the depart tab is shown, a one-way trip marks the depart tab and a return trip
-            // marks the return tab.
+            // As on the purchase and reprint pages, the tab not shown takes MainColor and the one
+            // shown is transparent; a one-way trip's only tab, depart, is a MainColor header.
             if (OneWayVisibility)
             {
                 DepartTabColor = IsTwoWay ? Color.Transparent : MainColor;

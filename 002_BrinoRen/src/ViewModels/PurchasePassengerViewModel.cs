@@ -36,9 +36,7 @@ namespace BrinoRen.ViewModels
             set
             {
                 _departReturnSeatItemList = value;
-                // The property change is raised with the backing field's name, not
-                // DepartReturnSeatItemList.
-                RaisePropertyChanged(() => _departReturnSeatItemList);
+                RaisePropertyChanged(() => DepartReturnSeatItemList);
             }
         }
 

@@ -1147,9 +1147,8 @@ namespace BrinoRen.ViewModels
 
         private void ChangeTabColor()
         {
-            // With the depart tab showing, a one-way trip highlights the depart tab, while a
-            // two-way trip highlights the return tab instead. With the return tab showing, only
-            // the depart tab is highlighted.
+            // As on the purchase and reprint pages, the tab not shown takes MainColor and the one
+            // shown is transparent; a one-way trip's only tab, depart, is a MainColor header.
             if (OneWayVisibility == true)
             {
                 DepartTabColor = IsTwoWay ? Color.Transparent : MainColor;

@@ -657,8 +657,8 @@ namespace BrinoRen.ViewModels
                 return;
             }
             IsBusy = true;            
-            // The normal booking flow runs unless both IsUpdating and IsForceUpdate are set.
-            if (!Settings.IsUpdating || !Settings.IsForceUpdate) //if not updating
+            // The normal booking flow runs only when neither IsUpdating nor IsForceUpdate is set.
+            if (!Settings.IsUpdating && !Settings.IsForceUpdate) //if not updating
             {
                 if (DependencyService.Get<ICheckConnection>().CheckConnectivity())
                 {
@@ -728,8 +728,6 @@ namespace BrinoRen.ViewModels
             }
             else //if updating
             {
-                // IsForceUpdate is set on this branch, so the force-update prompt is the one
-                // shown.
                 if (Settings.IsForceUpdate) //ask to update
                 {
                     await DependencyService.Get<IForceUpdate>().UpdateApp(AppResources.UpdateHeader, AppResources.UpdateForce, AppResources.UpdateYes, AppResources.UpdateNo);

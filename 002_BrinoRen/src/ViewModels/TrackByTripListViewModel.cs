@@ -102,14 +102,22 @@ namespace BrinoRen.ViewModels
                 if (GetGPSPassword.Status == "0")
                 {
                     Password = GetGPSPassword.GPSPassword;
-                    Url_Login = $"{GlobalSetting.Instance.GpsHandlerEndPoint}?Method=UserLogin&userName=fleetuser&password={Password}&systemLang=en-us";
-                    gpsPasswordObject gpsPasswordResult = JsonConvert.DeserializeObject<gpsPasswordObject>(await _client.GetStringAsync(Url_Login));
-                    Res = gpsPasswordResult.Res;
-                    Desc = gpsPasswordResult.Desc;
-                    if (Res == "false")
+                    try
                     {
-                        //GPS Password fail
-                        await DialogService.ShowAlertAsync(AppResources.WarningInvalidGPSPassword, AppResources.WarningHeader, AppResources.WarningOk);
+                        Url_Login = $"{GlobalSetting.Instance.GpsHandlerEndPoint}?Method=UserLogin&userName=fleetuser&password={Uri.EscapeDataString(Password)}&systemLang=en-us";
+                        gpsPasswordObject gpsPasswordResult = JsonConvert.DeserializeObject<gpsPasswordObject>(await _client.GetStringAsync(Url_Login));
+                        Res = gpsPasswordResult.Res;
+                        Desc = gpsPasswordResult.Desc;
+                        if (Res == "false")
+                        {
+                            //GPS Password fail
+                            await DialogService.ShowAlertAsync(AppResources.WarningInvalidGPSPassword, AppResources.WarningHeader, AppResources.WarningOk);
+                            IsLostConnection = true;
+                        }
+                    }
+                    catch (Exception)
+                    {
+                        await DialogService.ShowAlertAsync(AppResources.ErrorLostConnectionToServer, AppResources.ErrorHeader, AppResources.ErrorOk);
                         IsLostConnection = true;
                     }
                 }
@@ -193,45 +201,62 @@ namespace BrinoRen.ViewModels
 
             IsBusy = true;
 
-            if (DependencyService.Get<ICheckConnection>().CheckConnectivity())
+            try
             {
-                //Get Track Vehicle Number
-                TripVehicleNo = SelectedTrip.VehicleRegNo;
-
-                //Access the GPS account first 
-                await _client.GetStringAsync(Url_Login);
-                //Access to Url of getting finding the plate number
-                TrackObject2 TrackResult2 = JsonConvert.DeserializeObject<TrackObject2>(await _client.GetStringAsync(Url_GetData));
-                SystemNo = null;
-                //Find Vehicle number as same as the track by trip vehicle number
-                foreach (ResultArray2 resultArray2 in TrackResult2.Result)
+                if (DependencyService.Get<ICheckConnection>().CheckConnectivity())
                 {
-                    foreach (Vehicles2 vehicles2 in resultArray2.Vehicles)
+                    //Get Track Vehicle Number
+                    TripVehicleNo = SelectedTrip.VehicleRegNo;
+
+                    //Access the GPS account first 
+                    await _client.GetStringAsync(Url_Login);
+                    //Access to Url of getting finding the plate number
+                    TrackObject2 TrackResult2 = JsonConvert.DeserializeObject<TrackObject2>(await _client.GetStringAsync(Url_GetData));
+                    SystemNo = null;
+                    //Find Vehicle number as same as the track by trip vehicle number
+                    foreach (ResultArray2 resultArray2 in TrackResult2.Result)
                     {
-                        if (TripVehicleNo == vehicles2.VehNoF.Substring(0, 7))
+                        foreach (Vehicles2 vehicles2 in resultArray2.Vehicles)
                         {
-                            SystemNo = vehicles2.SystemNo;
-                            break;
+                            if (TripVehicleNo == vehicles2.VehNoF.Substring(0, Math.Min(7, vehicles2.VehNoF.Length)))
+                            {
+                                SystemNo = vehicles2.SystemNo;
+                                break;
+                            }
+                        }
+                        if (SystemNo != null) break;
+                    }
+                    if (SystemNo != null)
+                    {
+                        //Drive to google map
+                        string Url_TrackGPS = $"{GlobalSetting.Instance.GpsHandlerEndPoint}?Method=GetVehicleLocation&systemNo={SystemNo}";
+                        TrackObject TrackResult = JsonConvert.DeserializeObject<TrackObject>(await _client.GetStringAsync(Url_TrackGPS));
+                        if (TrackResult.Result?.Count > 0)
+                        {
+                            Latitude = TrackResult.Result[0].Latitude;
+                            Longitude = TrackResult.Result[0].Longitude;
+                            Device.OpenUri(new Uri("https://www.google.com/maps/search/?api=1&query=" + Latitude + "," + Longitude));
+                        }
+                        else
+                        {
+                            //There is no position for the vehicle.
+                            await DialogService.ShowAlertAsync(AppResources.WarningVeNoFound, AppResources.WarningHeader, AppResources.WarningOk);
                         }
                     }
-                }
-                if (SystemNo != null)
-                {
-                    //Drive to google map
-                    string Url_TrackGPS = $"{GlobalSetting.Instance.GpsHandlerEndPoint}?Method=GetVehicleLocation&systemNo={SystemNo}";
-                    TrackObject TrackResult = JsonConvert.DeserializeObject<TrackObject>(await _client.GetStringAsync(Url_TrackGPS));
-                    Latitude = TrackResult.Result[0].Latitude;
-                    Longitude = TrackResult.Result[0].Longitude;
-                    Device.OpenUri(new Uri("https://www.google.com/maps/search/?api=1&query=" + Latitude + "," + Longitude));
+                    else
+                    {
+                        //There is no vehicle found.
+                        await DialogService.ShowAlertAsync(AppResources.WarningVeNoFound, AppResources.WarningHeader, AppResources.WarningOk);
+                    }
                 }
                 else
                 {
-                    //There is no vehicle found.
-                    await DialogService.ShowAlertAsync(AppResources.WarningVeNoFound, AppResources.WarningHeader, AppResources.WarningOk);
+                    IsLostConnection = true;
                 }
             }
-            else
+            catch (Exception)
             {
+                await DialogService.ShowAlertAsync(AppResources.ErrorLostConnectionToServer, AppResources.ErrorHeader, AppResources.ErrorOk);
                 IsLostConnection = true;
             }
 

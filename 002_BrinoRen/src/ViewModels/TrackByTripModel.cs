@@ -203,6 +203,11 @@ namespace BrinoRen.ViewModels
                         BaseLocation = await LocationConvertToCollectionAsync(LocationList);
                         BaseSourceDestination = await SourceDestinationConvertToCollectionAsync(LocationSourceDestinationList.SourceDestinationInfo);
                     }
+                    else
+                    {
+                        IsLostConnection = true;
+                        await ExtractError(LocationSourceDestinationList.Status, LocationSourceDestinationList.Message);
+                    }
                 }
                 else
                 {

@@ -200,18 +200,26 @@ namespace BrinoRen.ViewModels
                 if (gpspassword.Status == "0")//GPSPassword
                 {
                     Password = gpspassword.GPSPassword;
-                    Url_Login = GlobalSetting.Instance.GpsHandlerEndPoint + "?Method=UserLogin&userName=demouser&password=" + Password + "&systemLang=en-us";
-
-                    var responseMsg = await _client.GetStringAsync(Url_Login); //Send Url
-
-                    var JObjobject = JsonConvert.DeserializeObject<gpsPasswordObject>(responseMsg); //Catch Obj
-                    Res = JObjobject.Res;
-                    Desc = JObjobject.Desc;
-
-
-                    if (Res == "false")
+                    try
                     {
-                        await DialogService.ShowAlertAsync(Resx.AppResources.WarningInvalidGPSPassword, Resx.AppResources.WarningHeader, Resx.AppResources.WarningOk);
+                        Url_Login = GlobalSetting.Instance.GpsHandlerEndPoint + "?Method=UserLogin&userName=demouser&password=" + Uri.EscapeDataString(Password) + "&systemLang=en-us";
+
+                        var responseMsg = await _client.GetStringAsync(Url_Login); //Send Url
+
+                        var JObjobject = JsonConvert.DeserializeObject<gpsPasswordObject>(responseMsg); //Catch Obj
+                        Res = JObjobject.Res;
+                        Desc = JObjobject.Desc;
+
+
+                        if (Res == "false")
+                        {
+                            await DialogService.ShowAlertAsync(Resx.AppResources.WarningInvalidGPSPassword, Resx.AppResources.WarningHeader, Resx.AppResources.WarningOk);
+                            IsLostConnection = true;
+                        }
+                    }
+                    catch (Exception)
+                    {
+                        await DialogService.ShowAlertAsync(Resx.AppResources.ErrorLostConnectionToServer, Resx.AppResources.ErrorHeader, Resx.AppResources.ErrorOk);
                         IsLostConnection = true;
                     }
                 }
@@ -234,49 +242,65 @@ namespace BrinoRen.ViewModels
             if (IsBusy) return;
             IsBusy = true;
 
-            if (DependencyService.Get<ICheckConnection>().CheckConnectivity())
+            try
             {
-                //Get Vehicle NO
-                TripVehicleNo = SelectedTrip.VehicleRegNo;
-
-                var responseMsg = await _client.GetStringAsync(Url_Login); //Login
-                var responseMsg2 = await _client.GetStringAsync(Url_GetData); // GetDateInfo
-
-                SystemNo = null;
-                var JObj = JsonConvert.DeserializeObject<TrackObject2>(responseMsg2);
-                foreach (var item in JObj.Result)
+                if (DependencyService.Get<ICheckConnection>().CheckConnectivity())
                 {
-                    foreach (var items in item.Vehicles)
+                    //Get Vehicle NO
+                    TripVehicleNo = SelectedTrip.VehicleRegNo;
+
+                    var responseMsg = await _client.GetStringAsync(Url_Login); //Login
+                    var responseMsg2 = await _client.GetStringAsync(Url_GetData); // GetDateInfo
+
+                    SystemNo = null;
+                    var JObj = JsonConvert.DeserializeObject<TrackObject2>(responseMsg2);
+                    foreach (var item in JObj.Result)
                     {
-                        if (TripVehicleNo == items.VehNoF.Substring(0, 7))
+                        foreach (var items in item.Vehicles)
                         {
-                            SystemNo = items.SystemNo;
-                            break;
+                            if (TripVehicleNo == items.VehNoF.Substring(0, Math.Min(7, items.VehNoF.Length)))
+                            {
+                                SystemNo = items.SystemNo;
+                                break;
+                            }
+                        }
+                        if (SystemNo != null) break;
+                    }
+
+                    if (SystemNo != null)
+                    {
+                        var GetDataUrl = GlobalSetting.Instance.GpsHandlerEndPoint + "?Method=GetVehicleLocation&systemNo=" + SystemNo;
+
+                        var responseMsg3 = await _client.GetStringAsync(GetDataUrl);//SystemNo
+
+                        var JObj1 = JsonConvert.DeserializeObject<TrackViewModel.TrackObject>(responseMsg3);
+
+                        if (JObj1.Result?.Count > 0)
+                        {
+                            Latitude = JObj1.Result[0].Latitude;
+                            Longitude = JObj1.Result[0].Longitude;
+
+                            Device.OpenUri(new Uri("https://www.google.com/maps/search/?api=1&query=" + Latitude + "," + Longitude));
+                        }
+                        else
+                        {
+                            await DialogService.ShowAlertAsync(Resx.AppResources.WarningVeNoFound, Resx.AppResources.WarningHeader, Resx.AppResources.WarningOk);
                         }
                     }
-                }
+                    else
+                    {
+                        await DialogService.ShowAlertAsync(Resx.AppResources.WarningVeNoFound, Resx.AppResources.WarningHeader, Resx.AppResources.WarningOk);
+                    }
 
-                if (SystemNo != null)
-                {
-                    var GetDataUrl = GlobalSetting.Instance.GpsHandlerEndPoint + "?Method=GetVehicleLocation&systemNo=" + SystemNo;
-
-                    var responseMsg3 = await _client.GetStringAsync(GetDataUrl);//SystemNo
-
-                    var JObj1 = JsonConvert.DeserializeObject<TrackViewModel.TrackObject>(responseMsg3);
-
-                    Latitude = JObj1.Result[0].Latitude;
-                    Longitude = JObj1.Result[0].Longitude;
-
-                    Device.OpenUri(new Uri("https://www.google.com/maps/search/?api=1&query=" + Latitude + "," + Longitude));
                 }
                 else
                 {
-                    await DialogService.ShowAlertAsync(Resx.AppResources.WarningVeNoFound, Resx.AppResources.WarningHeader, Resx.AppResources.WarningOk);
+                    IsLostConnection = true;
                 }
-
             }
-            else
+            catch (Exception)
             {
+                await DialogService.ShowAlertAsync(Resx.AppResources.ErrorLostConnectionToServer, Resx.AppResources.ErrorHeader, Resx.AppResources.ErrorOk);
                 IsLostConnection = true;
             }
 

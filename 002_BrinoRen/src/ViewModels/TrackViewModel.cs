@@ -214,71 +214,75 @@ namespace BrinoRen.ViewModels
         #endregion
 
         /// <summary>
-        /// Runs the whole lookup with IsBusy set, and clears it only at the end. If the service
-        /// call or navigation throws, IsBusy stays true, because there is no try/finally.
+        /// Runs the whole lookup with IsBusy set, and clears it at the end. If the service call or
+        /// navigation throws, the lost-connection alert is shown instead.
         /// </summary>
         async Task Track()
         {
             IsBusy = true;
 
-            // Connectivity is checked before validation, so offline users get the connection
-            // warning even when the fields are empty.
-            if (DependencyService.Get<ICheckConnection>().CheckConnectivity())
+            try
             {
-                // The result is ignored here. It is called only so each field's validation message
-                // gets refreshed. The null check below is what actually gates the lookup.
-                Validata();
-                // Only null is rejected here. An empty or whitespace value passes this check, gets
-                // trimmed to "", and is still sent to the service.
-                if (TravelerName.Value != null && HpNo.Value != null)
+                // Connectivity is checked before validation, so offline users get the connection
+                // warning even when the fields are empty.
+                if (DependencyService.Get<ICheckConnection>().CheckConnectivity())
                 {
-                    // Invariant culture with a fixed pattern keeps the date string the same on
-                    // every device locale, e.g. 2024-03-05 rather than a localized form.
-                    DepartureDate = DateSelected1.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
-
-                    // This is an inclusive window of one day either side of the dates captured in
-                    // InitializeAsync, not of the current clock. If the screen stays open past
-                    // midnight, the window does not move.
-                    if (DateSelected1 >= YesterdayDate && DateSelected1 <= TomorrowDate)
+                    // Both fields' validation messages are refreshed, and an empty or blank field
+                    // stops the lookup.
+                    if (Validata())
                     {
-                        // The single-item collection is the navigation payload for the list page.
-                        // It holds the trimmed values, not the raw input.
-                        ObservableCollection<PastTravelerData> PastData = new ObservableCollection<PastTravelerData>();
-                        TName = TravelerName.Value.Trim();
-                        TPNo = HpNo.Value.Trim();
-                        PastData.Add(new PastTravelerData
-                        {
-                            Name = TName,
-                            PNo = TPNo,
-                            DepartDate = DepartureDate
-                        });
-                        var res = await _getTravelerService.GetTravelerAsync(TName, TPNo, DepartureDate);
-                        // Only a status of exactly "0" counts as found. Any other value, including
-                        // null, shows the no-record warning.
-                        if (res.Status == "0")
-                        {
-                            await NavigationService.NavigateToAsync<TrackListViewModel>(PastData);
-                        }
+                        // Invariant culture with a fixed pattern keeps the date string the same on
+                        // every device locale, e.g. 2024-03-05 rather than a localized form.
+                        DepartureDate = DateSelected1.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
 
-                        else 
+                        // This is an inclusive window of one day either side of the dates captured
+                        // in InitializeAsync, not of the current clock. If the screen stays open
+                        // past midnight, the window does not move.
+                        if (DateSelected1 >= YesterdayDate && DateSelected1 <= TomorrowDate)
                         {
-                            await DialogService.ShowAlertAsync(AppResources.WarningNoRecord, AppResources.WarningHeader, AppResources.WarningOk);
+                            // The single-item collection is the navigation payload for the list
+                            // page. It holds the trimmed values, not the raw input.
+                            ObservableCollection<PastTravelerData> PastData = new ObservableCollection<PastTravelerData>();
+                            TName = TravelerName.Value.Trim();
+                            TPNo = HpNo.Value.Trim();
+                            PastData.Add(new PastTravelerData
+                            {
+                                Name = TName,
+                                PNo = TPNo,
+                                DepartDate = DepartureDate
+                            });
+                            var res = await _getTravelerService.GetTravelerAsync(TName, TPNo, DepartureDate);
+                            // Only a status of exactly "0" counts as found. Any other value,
+                            // including null, shows the no-record warning.
+                            if (res.Status == "0")
+                            {
+                                await NavigationService.NavigateToAsync<TrackListViewModel>(PastData);
+                            }
+
+                            else 
+                            {
+                                await DialogService.ShowAlertAsync(AppResources.WarningNoRecord, AppResources.WarningHeader, AppResources.WarningOk);
+                            }
+                        }
+                        else
+                        {
+                            await DialogService.ShowAlertAsync(AppResources.WarningErrorCriteria, AppResources.WarningHeader, AppResources.WarningOk);
                         }
                     }
                     else
                     {
-                        await DialogService.ShowAlertAsync(AppResources.WarningErrorCriteria, AppResources.WarningHeader, AppResources.WarningOk);
+                        await DialogService.ShowAlertAsync(AppResources.WarningEmptyField, AppResources.WarningHeader, AppResources.WarningOk);
                     }
                 }
+
                 else
                 {
-                    await DialogService.ShowAlertAsync(AppResources.WarningEmptyField, AppResources.WarningHeader, AppResources.WarningOk);
+                    await DialogService.ShowAlertAsync(AppResources.WarningNoConnection, AppResources.WarningHeader, AppResources.WarningOk);
                 }
             }
-
-            else
+            catch (Exception)
             {
-                await DialogService.ShowAlertAsync(AppResources.WarningNoConnection, AppResources.WarningHeader, AppResources.WarningOk);
+                await DialogService.ShowAlertAsync(AppResources.ErrorLostConnectionToServer, AppResources.ErrorHeader, AppResources.ErrorOk);
             }
 
             IsBusy = false;

@@ -43,6 +43,10 @@ namespace BrinoRen.Views
         {
             base.OnAppearing();
 
+            // The page appears again after the terms page, so the earlier subscriptions go first.
+            MessagingCenter.Unsubscribe<PurchaseConfirmViewModel, bool>(this, "check_tnc");
+            MessagingCenter.Unsubscribe<PurchaseConfirmViewModel, bool>(this, "check_ticket");
+
             // A null source accepts this message from any PurchaseConfirmViewModel. True shows and
             // plays the tick; false only hides it.
             MessagingCenter.Subscribe<PurchaseConfirmViewModel, bool>(this, "check_tnc", (sender, args) =>

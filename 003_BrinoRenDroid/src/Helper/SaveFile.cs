@@ -46,8 +46,7 @@ namespace BrinoRen.Droid.Helper
 
             string mimeType = "";
 
-            // Lowercased so the extension match ignores case; .png is given the JPEG type and
-            // unknown types fall back to any.
+            // Lowercased so the extension match ignores case; unknown types fall back to any.
             switch (extension.ToLower())
             {
                 case ".doc":
@@ -63,8 +62,10 @@ namespace BrinoRen.Droid.Helper
                     break;
                 case ".jpg":
                 case ".jpeg":
-                case ".png":
                     mimeType = "image/jpeg";
+                    break;
+                case ".png":
+                    mimeType = "image/png";
                     break;
                 default:
                     mimeType = "*/*";

@@ -124,9 +124,9 @@ namespace BrinoRen.Models.GetTripList
         {
             get
             {
-                // DateTime.Parse uses the current culture, so _departureDate must parse in the
-                // device's culture. A null value throws.
-                return DateTime.Parse(_departureDate).ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture);
+                // The server's yyyy-MM-dd is read in the invariant culture, whatever the device's;
+                // a missing or unreadable date is shown as it came.
+                return DateTime.TryParse(_departureDate, CultureInfo.InvariantCulture, DateTimeStyles.None, out var date) ? date.ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture) : _departureDate;
             }
         }
 
@@ -134,9 +134,7 @@ namespace BrinoRen.Models.GetTripList
         {
             get
             {
-                // Uses the raw _ticketPrice rather than the rounded TicketPrice. A stored 12.345
-                // shows as "<Currency> 12.345", while TicketPrice gives 12.34.
-                return $"{Currency} {_ticketPrice}";
+                return $"{Currency} {TicketPrice}";
             }
         }
     }

@@ -44,10 +44,11 @@ namespace BrinoRen.Services.ConfirmSeat
             var uriBuilder = new UriBuilder(GlobalSetting.Instance.ConfirmSeatEndPoint);
             // infantDob is added right after the infant count with no separator, so it must carry
             // its own "&name=" prefix if it is meant to be a separate parameter. For example, 1
-            // and "&dob=x" give "InfantQty=1&dob=x". Values are not URL encoded.
+            // and "&dob=x" give "InfantQty=1&dob=x". The passenger's name, contact and email are
+            // URL encoded.
             var endPoint = $"{uriBuilder.ToString()}?operatorcode={GlobalSetting.Instance.ClientId}&hashcode={_hashed}"
-                        + $"&blockID={blockID}&discount={discount}&PassengerName={name}" + $"&ContactNo={contact}"
-                        + $"&Email={email}" + $"&type=O" + $"&InfantQty={infantQty}{infantDob}" + $"&earlyBird={earlyBird.ToString()}";
+                        + $"&blockID={blockID}&discount={discount}&PassengerName={Uri.EscapeDataString(name)}" + $"&ContactNo={Uri.EscapeDataString(contact)}"
+                        + $"&Email={Uri.EscapeDataString(email)}" + $"&type=O" + $"&InfantQty={infantQty}{infantDob}" + $"&earlyBird={earlyBird.ToString()}";
 
             var result = await _requestProvider.GetAsync<ConfirmSeatInfo>(endPoint, "");
 
@@ -74,8 +75,8 @@ namespace BrinoRen.Services.ConfirmSeat
 
             var uriBuilder = new UriBuilder(GlobalSetting.Instance.ConfirmSeatEndPoint);
             var endPoint = $"{uriBuilder.ToString()}?operatorcode={GlobalSetting.Instance.ClientId}&hashcode={_hashed}"
-                        + $"&blockID={blockID}&discount={discount}&PassengerName={name}" + $"&ContactNo={contact}"
-                        + $"&Email={email}" + $"&type=T" + $"&InfantQty={infantQty}{infantDob}" + $"&earlyBird={earlyBird.ToString()}";
+                        + $"&blockID={blockID}&discount={discount}&PassengerName={Uri.EscapeDataString(name)}" + $"&ContactNo={Uri.EscapeDataString(contact)}"
+                        + $"&Email={Uri.EscapeDataString(email)}" + $"&type=T" + $"&InfantQty={infantQty}{infantDob}" + $"&earlyBird={earlyBird.ToString()}";
 
             var result = await _requestProvider.GetAsync<ConfirmSeatInfo>(endPoint, "");
 
@@ -102,8 +103,8 @@ namespace BrinoRen.Services.ConfirmSeat
             // No type parameter is sent on this endpoint.
             var endPoint = $"{uriBuilder.ToString()}?operatorcode={GlobalSetting.Instance.ClientId}&hashcode={_hashed}"
                         + $"&refno={refNo}"
-                        + $"&blockID={blockID}&discount={discount}&PassengerName={name}" + $"&ContactNo={contact}"
-                        + $"&Email={email}" + $"&InfantQty={infantQty}{infantDob}" + $"&earlyBird={earlyBird.ToString()}";
+                        + $"&blockID={blockID}&discount={discount}&PassengerName={Uri.EscapeDataString(name)}" + $"&ContactNo={Uri.EscapeDataString(contact)}"
+                        + $"&Email={Uri.EscapeDataString(email)}" + $"&InfantQty={infantQty}{infantDob}" + $"&earlyBird={earlyBird.ToString()}";
 
             var result = await _requestProvider.GetAsync<ConfirmSeatInfo>(endPoint, "");
 

@@ -13,13 +13,11 @@ namespace BrinoRen.Services.Dialog
         {
             try
             {
-                // If the dialog call throws synchronously, this returns null, and awaiting that
-                // null throws NullReferenceException.
                 return UserDialogs.Instance.AlertAsync(message, title, buttonLabel);
             }
             catch (Exception)
             {
-                return null;
+                return Task.CompletedTask;
             }
         }
 

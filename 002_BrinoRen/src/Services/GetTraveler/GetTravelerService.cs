@@ -1,3 +1,4 @@
+using System;
 using System.Threading.Tasks;
 using BrinoRen.Models.GetTraveler;
 using BrinoRen.Services.Encrypt;
@@ -37,7 +38,7 @@ namespace BrinoRen.Services.GetTraveler
 
                 var modifiedUri = uri.ToString();
 
-                modifiedUri += "?operatorcode=" + GlobalSetting.Instance.ClientId + "&hashcode=" + _hashed + "&TravelerName=" + TravelerName + "&HpNo=" + HpNo + "&DepartureDate=" + DepartureDate;
+                modifiedUri += "?operatorcode=" + GlobalSetting.Instance.ClientId + "&hashcode=" + _hashed + "&TravelerName=" + Uri.EscapeDataString(TravelerName) + "&HpNo=" + Uri.EscapeDataString(HpNo) + "&DepartureDate=" + DepartureDate;
 
                 var result = await _requestProvider.GetAsync<Traveler>(modifiedUri);
 

@@ -46,7 +46,7 @@ namespace BrinoRen.Services.RequestProvider
 
         public async Task<TResult> GetAsync<TResult>(string uri, string token = "")
         {
-            HttpClient httpClient = CreateHttpClient(token);
+            using HttpClient httpClient = CreateHttpClient(token);
 
 	        if (uri.Contains("GetVersionNumber") || uri.Contains("getLocation") || uri.Contains("GetServerDate"))
 		        httpClient.Timeout = TimeSpan.FromSeconds(10);
@@ -55,7 +55,7 @@ namespace BrinoRen.Services.RequestProvider
 
             try
             {
-                HttpResponseMessage response = await httpClient.GetAsync(uri);
+                using HttpResponseMessage response = await httpClient.GetAsync(uri);
 
                 await HandleResponse(response);
 
@@ -74,12 +74,12 @@ namespace BrinoRen.Services.RequestProvider
 
         public async Task<TResult> PostAsync<TResult>(string uri, string data, string clientId, string clientSecret)
         {
-            HttpClient httpClient = CreateHttpClient(string.Empty);
+            using HttpClient httpClient = CreateHttpClient(string.Empty);
             httpClient.Timeout = TimeSpan.FromSeconds(30);
 
             var content = new StringContent(data);
             content.Headers.ContentType = new MediaTypeHeaderValue("application/x-www-form-urlencoded");
-            HttpResponseMessage response = await httpClient.PostAsync(uri, content);
+            using HttpResponseMessage response = await httpClient.PostAsync(uri, content);
 
             await HandleResponse(response);
 

@@ -1,3 +1,4 @@
+using System;
 using System.Threading.Tasks;
 using BrinoRen.Models.GetSearch;
 using UriBuilder = System.UriBuilder;
@@ -38,7 +39,7 @@ namespace BrinoRen.Services.SearchTicket
 
             modifiedUri += "?operatorcode=" + GlobalSetting.Instance.ClientId + "&hashcode=" + _hashed;
 
-            modifiedUri += "&RefNo=" + refNo + "&name=" + name + "&Type=" + type;
+            modifiedUri += "&RefNo=" + Uri.EscapeDataString(refNo) + "&name=" + Uri.EscapeDataString(name) + "&Type=" + type;
 
             var result = await _requestProvider.GetAsync<SearchItem>(modifiedUri);
 
