@@ -117,8 +117,8 @@ namespace BrinoRen.ViewModels
                     }
                     catch (Exception)
                     {
-                        await DialogService.ShowAlertAsync(AppResources.ErrorLostConnectionToServer, AppResources.ErrorHeader, AppResources.ErrorOk);
-                        IsLostConnection = true;
+                        // No answer from the GPS server: no error code, as when the server is down.
+                        await ExtractError(null, null);
                     }
                 }
                 else 
@@ -256,8 +256,8 @@ namespace BrinoRen.ViewModels
             }
             catch (Exception)
             {
-                await DialogService.ShowAlertAsync(AppResources.ErrorLostConnectionToServer, AppResources.ErrorHeader, AppResources.ErrorOk);
-                IsLostConnection = true;
+                // No answer from the GPS server: no error code, as when the server is down.
+                await ExtractError(null, null);
             }
 
             IsBusy = false;

@@ -219,8 +219,8 @@ namespace BrinoRen.ViewModels
                     }
                     catch (Exception)
                     {
-                        await DialogService.ShowAlertAsync(Resx.AppResources.ErrorLostConnectionToServer, Resx.AppResources.ErrorHeader, Resx.AppResources.ErrorOk);
-                        IsLostConnection = true;
+                        // No answer from the GPS server: no error code, as when the server is down.
+                        await ExtractError(null, null);
                     }
                 }
                 else
@@ -300,8 +300,8 @@ namespace BrinoRen.ViewModels
             }
             catch (Exception)
             {
-                await DialogService.ShowAlertAsync(Resx.AppResources.ErrorLostConnectionToServer, Resx.AppResources.ErrorHeader, Resx.AppResources.ErrorOk);
-                IsLostConnection = true;
+                // No answer from the GPS server: no error code, as when the server is down.
+                await ExtractError(null, null);
             }
 
             IsBusy = false;
