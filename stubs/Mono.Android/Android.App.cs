@@ -82,6 +82,8 @@ namespace Android.App
 
     public class Notification : Java.Lang.Object
     {
+        public const int PriorityHigh = 1;
+        public const string CategoryMessage = "msg";
         public const string ExtraTitle = "android.title";
         public const string ExtraText = "android.text";
         public const string ExtraBigText = "android.bigText";

@@ -21,10 +21,7 @@ namespace Android.OS
 
     public static class Environment
     {
-        public const string MediaMounted = "mounted";
         public const string DirectoryDownloads = "Download";
-
-        public static string ExternalStorageState => MediaMounted;
 
         public static Java.IO.File GetExternalStoragePublicDirectory(string type)
         {

@@ -51,12 +51,12 @@ namespace BrinoRen.Droid.Helper
 
 
             Notification.Builder builder = new Notification.Builder(activity)
-                .SetPriority(1)
+                .SetPriority(Notification.PriorityHigh)
                 .SetVisibility(NotificationVisibility.Private)
                 .SetAutoCancel(true)
                 .SetContentTitle(title)
                 .SetSmallIcon(icon)
-                .SetCategory("msg")
+                .SetCategory(Notification.CategoryMessage)
                 .SetStyle(style)
                 .SetDefaults(NotificationDefaults.All);
 

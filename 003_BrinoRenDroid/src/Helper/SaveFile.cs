@@ -36,8 +36,6 @@ namespace BrinoRen.Droid.Helper
         {
             var bytes = File.ReadAllBytes(filePath);
 
-            string extState = global::Android.OS.Environment.ExternalStorageState;
-
             var root = global::Android.OS.Environment.GetExternalStoragePublicDirectory(global::Android.OS.Environment.DirectoryDownloads).AbsolutePath;
           
 
@@ -74,21 +72,21 @@ namespace BrinoRen.Droid.Helper
 
 
             // An existing file with the same name in Downloads is overwritten.
-            var filePath2 = System.IO.Path.Combine(root, filename);
-            File.WriteAllBytes(filePath2, bytes);
+            var downloadPath = System.IO.Path.Combine(root, filename);
+            File.WriteAllBytes(downloadPath, bytes);
 
 
-            Java.IO.File javaFile = new Java.IO.File(filePath2);
+            Java.IO.File javaFile = new Java.IO.File(downloadPath);
             javaFile.SetReadable(true);
 
             // The authority must equal the FileProvider declared in the app manifest, or this
             // throws.
-            Android.Net.Uri photoURI = FileProvider.GetUriForFile(context, context.ApplicationContext.PackageName + ".com.BeldeRia.BrinoRen.provider", javaFile);
+            Android.Net.Uri fileUri = FileProvider.GetUriForFile(context, context.ApplicationContext.PackageName + ".com.BeldeRia.BrinoRen.provider", javaFile);
            
 
 
             Intent intent = new Intent(Intent.ActionView);
-            intent.SetDataAndType(photoURI, mimeType);
+            intent.SetDataAndType(fileUri, mimeType);
             // NewTask is needed because the start may come from a non-activity context.
             intent.SetFlags(ActivityFlags.ClearWhenTaskReset | ActivityFlags.NewTask);
             // Lets the viewer app read the content URI without storage permission.

@@ -7,14 +7,12 @@ namespace BrinoRen.Droid.Helper
         public string GetDefaultSystemFont()
         {
             // Fixed name of the platform's default sans-serif family.
-            var fontName = "sans-serif";
-            return fontName;
+            return "sans-serif";
         }
 
         public string GetTemporaryDirectory()
         {
-            var tempDirectory = System.IO.Path.GetTempPath();
-            return tempDirectory;
+            return System.IO.Path.GetTempPath();
         }
     }
 }
