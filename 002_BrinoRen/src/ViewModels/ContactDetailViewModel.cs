@@ -44,11 +44,11 @@ namespace BrinoRen.ViewModels
             if (navigationData is CompanyProfileItem item)
             {
                 CompanyProfileItem = item;
-                MessagingCenter.Send(this, "SetTel", item.Tels ?? new List<string>());
-                MessagingCenter.Send(this, "SetFax", item.Faxs ?? new List<string>());
+                MessagingCenter.Send(this, MessageKeys.SetTel, item.Tels ?? new List<string>());
+                MessagingCenter.Send(this, MessageKeys.SetFax, item.Faxs ?? new List<string>());
                 var map = new Map { HeightRequest = 200 };
                 map.Pins.Add(new Pin { Label = item.ContactPerson, Address = item.Address, Type = PinType.Place });
-                MessagingCenter.Send(this, "SetAddress", map);
+                MessagingCenter.Send(this, MessageKeys.SetAddress, map);
             }
 
             IsBusy = false;

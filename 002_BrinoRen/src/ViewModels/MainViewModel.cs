@@ -64,7 +64,7 @@ namespace BrinoRen.ViewModels
 				if (navigationData is TabParameter) {
 					var parameters = (TabParameter)navigationData;
 					var index = parameters.TabIndex;
-					MessagingCenter.Send(this, "ChangeTab", index);
+					MessagingCenter.Send(this, MessageKeys.ChangeTab, index);
 				}
 				else {
 					if (DependencyService.Get<ICheckConnection>().CheckConnectivity()) {

@@ -48,7 +48,7 @@ namespace BrinoRen.ViewModels
 		public void Pay() {
 			// Listeners subscribe to "POPUP_PAY" with this type as sender. PaymentId is still null
 			// if no option was picked.
-			MessagingCenter.Send(this, "POPUP_PAY", PaymentId);
+			MessagingCenter.Send(this, MessageKeys.PopupPay, PaymentId);
 		}
 
         /// <summary>

@@ -1338,12 +1338,12 @@ namespace BrinoRen.ViewModels
                 IsConfirm = false;
                 // Each toggle also broadcasts its new state on "check_tnc", so that subscribers
                 // can stay in step with the check box.
-                MessagingCenter.Send<PurchaseConfirmViewModel, bool>(this, "check_tnc", false);
+                MessagingCenter.Send<PurchaseConfirmViewModel, bool>(this, MessageKeys.CheckTNC, false);
             }
             else
             {
                 IsConfirm = true;
-                MessagingCenter.Send<PurchaseConfirmViewModel, bool>(this, "check_tnc", true);
+                MessagingCenter.Send<PurchaseConfirmViewModel, bool>(this, MessageKeys.CheckTNC, true);
             }
         }
 
@@ -1352,12 +1352,12 @@ namespace BrinoRen.ViewModels
             if (IsTicketConfirm)
             {
                 IsTicketConfirm = false;
-                MessagingCenter.Send<PurchaseConfirmViewModel, bool>(this, "check_ticket", false);
+                MessagingCenter.Send<PurchaseConfirmViewModel, bool>(this, MessageKeys.CheckTicket, false);
             }
             else
             {
                 IsTicketConfirm = true;
-                MessagingCenter.Send<PurchaseConfirmViewModel, bool>(this, "check_ticket", true);
+                MessagingCenter.Send<PurchaseConfirmViewModel, bool>(this, MessageKeys.CheckTicket, true);
             }
         }
 

@@ -865,12 +865,12 @@ namespace BrinoRen.ViewModels
 
             // The layout is published under this message name, and every subscriber to
             // "SetUpperSeat1" from this view model receives it.
-            MessagingCenter.Send(this, "SetUpperSeat1", SeatTemplateAvailableUpper1);
+            MessagingCenter.Send(this, MessageKeys.SetUpperSeat1, SeatTemplateAvailableUpper1);
             // Only the two-deck branch sets the lower slot's Deck to 2, so this check keeps the
             // lower layout message from being sent for one-deck coaches.
             if (SeatTemplateAvailableLower1.Deck != 0)
             {
-                MessagingCenter.Send(this, "SetLowerSeat1", SeatTemplateAvailableLower1);
+                MessagingCenter.Send(this, MessageKeys.SetLowerSeat1, SeatTemplateAvailableLower1);
             }
         }
 
@@ -920,10 +920,10 @@ namespace BrinoRen.ViewModels
                 };
             }
 
-            MessagingCenter.Send(this, "SetUpperSeat2", SeatTemplateAvailableUpper2);
+            MessagingCenter.Send(this, MessageKeys.SetUpperSeat2, SeatTemplateAvailableUpper2);
             if (SeatTemplateAvailableLower2.Deck != 0)
             {
-                MessagingCenter.Send(this, "SetLowerSeat2", SeatTemplateAvailableLower2);
+                MessagingCenter.Send(this, MessageKeys.SetLowerSeat2, SeatTemplateAvailableLower2);
             }
         }
 

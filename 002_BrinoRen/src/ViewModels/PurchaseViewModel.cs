@@ -775,7 +775,7 @@ namespace BrinoRen.ViewModels
             // The InfantSet message is sent only when there is at least one infant row.
             if (InfantDobList.Count > 0)
             {
-                MessagingCenter.Send(this, "InfantSet", true);
+                MessagingCenter.Send(this, MessageKeys.InfantSet, true);
             }
 
             IsBusy = false;

@@ -2,6 +2,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using BrinoRen.Models.CompanyProfile;
 using BrinoRen.ViewModels;
+using BrinoRen.ViewModels.Base;
 using System.Collections.Generic;
 
 namespace BrinoRen.Views
@@ -18,13 +19,13 @@ namespace BrinoRen.Views
         {
             base.OnAppearing();
 
-            MessagingCenter.Subscribe<ContactDetailViewModel, Xamarin.Forms.Maps.Map>(this, "SetAddress", (sender, args) =>
+            MessagingCenter.Subscribe<ContactDetailViewModel, Xamarin.Forms.Maps.Map>(this, MessageKeys.SetAddress, (sender, args) =>
             {
                 // The message carries the map view itself, placed below the address.
                 mapLayout.Children.Add(args);
             });
 
-            MessagingCenter.Subscribe<ContactDetailViewModel, List<string>>(this, "SetTel", (sender, args) =>
+            MessagingCenter.Subscribe<ContactDetailViewModel, List<string>>(this, MessageKeys.SetTel, (sender, args) =>
             {
                 List<Label> addressLabelList = new List<Label>();
                 for (int i = 0; i < args.Count; i++)
@@ -49,7 +50,7 @@ namespace BrinoRen.Views
                 }
             });
 
-            MessagingCenter.Subscribe<ContactDetailViewModel, List<string>>(this, "SetFax", (sender, args) =>
+            MessagingCenter.Subscribe<ContactDetailViewModel, List<string>>(this, MessageKeys.SetFax, (sender, args) =>
             {
                 foreach (string n in args)
                 {

@@ -22,7 +22,7 @@ namespace BrinoRen.Views
             // Subscribes every time the page appears and never unsubscribes, so this handler stays
             // registered by MessagingCenter after the page is hidden. Index 0–3 follows the tab
             // order in MainView.xaml; any other value leaves the tab unchanged.
-            MessagingCenter.Subscribe<MainViewModel, int>(this, "ChangeTab", (sender, arg) => {
+            MessagingCenter.Subscribe<MainViewModel, int>(this, MessageKeys.ChangeTab, (sender, arg) => {
                 switch(arg)
                 {
                     case 0:

@@ -4,6 +4,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using BrinoRen.ViewModels;
+using BrinoRen.ViewModels.Base;
 
 namespace BrinoRen.Views
 {
@@ -44,12 +45,12 @@ namespace BrinoRen.Views
             base.OnAppearing();
 
             // The page appears again after the terms page, so the earlier subscriptions go first.
-            MessagingCenter.Unsubscribe<PurchaseConfirmViewModel, bool>(this, "check_tnc");
-            MessagingCenter.Unsubscribe<PurchaseConfirmViewModel, bool>(this, "check_ticket");
+            MessagingCenter.Unsubscribe<PurchaseConfirmViewModel, bool>(this, MessageKeys.CheckTNC);
+            MessagingCenter.Unsubscribe<PurchaseConfirmViewModel, bool>(this, MessageKeys.CheckTicket);
 
             // A null source accepts this message from any PurchaseConfirmViewModel. True shows and
             // plays the tick; false only hides it.
-            MessagingCenter.Subscribe<PurchaseConfirmViewModel, bool>(this, "check_tnc", (sender, args) =>
+            MessagingCenter.Subscribe<PurchaseConfirmViewModel, bool>(this, MessageKeys.CheckTNC, (sender, args) =>
             {
                 if (args)
                 {
@@ -63,7 +64,7 @@ namespace BrinoRen.Views
             }, null);
 
             // Same rule as check_tnc, applied to the ticket tick.
-            MessagingCenter.Subscribe<PurchaseConfirmViewModel, bool>(this, "check_ticket", (sender, args) =>
+            MessagingCenter.Subscribe<PurchaseConfirmViewModel, bool>(this, MessageKeys.CheckTicket, (sender, args) =>
             {
                 if (args)
                 {

@@ -1,6 +1,7 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using BrinoRen.ViewModels;
+using BrinoRen.ViewModels.Base;
 using BrinoRen.Models.PurchaseItem;
 using System.Threading.Tasks;
 using BrinoRen.Models.GetSeatTemplate;
@@ -24,22 +25,22 @@ namespace BrinoRen.Views
 
             // Each message appends one deck grid to the outbound (way 1) or return (way 2) stack,
             // in the order the messages arrive; nothing here clears a stack first.
-            MessagingCenter.Subscribe<PurchaseSeatViewModel, SeatTemplateAvailable>(this, "SetUpperSeat1", async (sender, args) =>
+            MessagingCenter.Subscribe<PurchaseSeatViewModel, SeatTemplateAvailable>(this, MessageKeys.SetUpperSeat1, async (sender, args) =>
             {
                 StackOneWay.Children.Add(await GenerateSeat(args.SeatTemplate, args.SeatAvailable, args.Deck, 1));
             });
 
-            MessagingCenter.Subscribe<PurchaseSeatViewModel,SeatTemplateAvailable >(this, "SetLowerSeat1", async (sender, args) =>
+            MessagingCenter.Subscribe<PurchaseSeatViewModel,SeatTemplateAvailable >(this, MessageKeys.SetLowerSeat1, async (sender, args) =>
             {
                 StackOneWay.Children.Add(await GenerateSeat(args.SeatTemplate, args.SeatAvailable, args.Deck, 1));
             });
 
-            MessagingCenter.Subscribe<PurchaseSeatViewModel, SeatTemplateAvailable>(this, "SetUpperSeat2", async (sender, args) =>
+            MessagingCenter.Subscribe<PurchaseSeatViewModel, SeatTemplateAvailable>(this, MessageKeys.SetUpperSeat2, async (sender, args) =>
             {
                 StackTwoWay.Children.Add(await GenerateSeat(args.SeatTemplate, args.SeatAvailable, args.Deck, 2));
             });            
 
-            MessagingCenter.Subscribe<PurchaseSeatViewModel, SeatTemplateAvailable>(this, "SetLowerSeat2", async (sender, args) =>
+            MessagingCenter.Subscribe<PurchaseSeatViewModel, SeatTemplateAvailable>(this, MessageKeys.SetLowerSeat2, async (sender, args) =>
             {
                 StackTwoWay.Children.Add(await GenerateSeat(args.SeatTemplate, args.SeatAvailable, args.Deck, 2));
             });
@@ -53,10 +54,10 @@ namespace BrinoRen.Views
         {
             base.OnDisappearing();
 
-            MessagingCenter.Unsubscribe<PurchaseSeatViewModel, SeatTemplateAvailable>(this, "SetUpperSeat1");
-            MessagingCenter.Unsubscribe<PurchaseSeatViewModel, SeatTemplateAvailable>(this, "SetLowerSeat1");
-            MessagingCenter.Unsubscribe<PurchaseSeatViewModel, SeatTemplateAvailable>(this, "SetUpperSeat2");
-            MessagingCenter.Unsubscribe<PurchaseSeatViewModel, SeatTemplateAvailable>(this, "SetLowerSeat2");            
+            MessagingCenter.Unsubscribe<PurchaseSeatViewModel, SeatTemplateAvailable>(this, MessageKeys.SetUpperSeat1);
+            MessagingCenter.Unsubscribe<PurchaseSeatViewModel, SeatTemplateAvailable>(this, MessageKeys.SetLowerSeat1);
+            MessagingCenter.Unsubscribe<PurchaseSeatViewModel, SeatTemplateAvailable>(this, MessageKeys.SetUpperSeat2);
+            MessagingCenter.Unsubscribe<PurchaseSeatViewModel, SeatTemplateAvailable>(this, MessageKeys.SetLowerSeat2);            
         }
         /// <summary>
         /// Builds a fixed 12-row by 4-column grid of 60-unit cells for one deck. The row of a cell

@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using BrinoRen.ViewModels;
+using BrinoRen.ViewModels.Base;
 
 namespace BrinoRen.Views
 {
@@ -18,7 +19,7 @@ namespace BrinoRen.Views
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            MessagingCenter.Subscribe<PurchaseViewModel, Boolean>(this, "InfantSet",
+            MessagingCenter.Subscribe<PurchaseViewModel, Boolean>(this, MessageKeys.InfantSet,
                 async (sender, args) =>
                 {
                     // Only a true payload scrolls; a false one leaves the view where it is.

@@ -38,7 +38,7 @@ namespace BrinoRen.Views.Popups
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            MessagingCenter.Subscribe<PaymentPopupViewModel, string>(this, "POPUP_PAY", async (sender, id) =>
+            MessagingCenter.Subscribe<PaymentPopupViewModel, string>(this, MessageKeys.PopupPay, async (sender, id) =>
             {
                 if (sender != BindingContext)
                     return;
@@ -50,7 +50,7 @@ namespace BrinoRen.Views.Popups
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
-            MessagingCenter.Unsubscribe<PaymentPopupViewModel, string>(this, "POPUP_PAY");
+            MessagingCenter.Unsubscribe<PaymentPopupViewModel, string>(this, MessageKeys.PopupPay);
         }
 
         private static string Translate(string key)
