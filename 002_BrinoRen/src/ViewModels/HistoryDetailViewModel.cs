@@ -89,7 +89,7 @@ namespace BrinoRen.ViewModels
         {
             if (navigationData is SearchItem searchItem)
             {
-                SearchItem = (SearchItem)navigationData;
+                SearchItem = searchItem;
 
                 await Refresh();
             }

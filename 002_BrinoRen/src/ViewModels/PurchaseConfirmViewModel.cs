@@ -625,8 +625,7 @@ namespace BrinoRen.ViewModels
         {
             if (navigationData is DepartReturnPassengerItem)
             {
-                DepartReturnPassengerItem obj = (DepartReturnPassengerItem)navigationData;
-                DepartReturnPassengerItem = obj;
+                DepartReturnPassengerItem = (DepartReturnPassengerItem)navigationData;
 
                 // A single seat item means a one-way trip. Any other count is treated as a return
                 // trip and reads items 0 and 1.
@@ -1439,8 +1438,8 @@ namespace BrinoRen.ViewModels
                 }
                 else
                 {
-                    _paymentPopup.CallbackMethod -= new PaymentPopup.CallbackDelegate(PayFromPopupClicked);
-                    _paymentPopup.CallbackMethod += new PaymentPopup.CallbackDelegate(PayFromPopupClicked);
+                    _paymentPopup.CallbackMethod -= PayFromPopupClicked;
+                    _paymentPopup.CallbackMethod += PayFromPopupClicked;
                 }
 
                 await PopupNavigation.Instance.PushAsync(_paymentPopup, true);

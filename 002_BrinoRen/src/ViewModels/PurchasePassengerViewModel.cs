@@ -124,9 +124,7 @@ namespace BrinoRen.ViewModels
 
                 await Task.Delay(500);
 
-                var departReturnSeatItem = (ObservableCollection<DepartReturnSeatItem>)navigationData;
-
-                DepartReturnSeatItemList = departReturnSeatItem;
+                DepartReturnSeatItemList = (ObservableCollection<DepartReturnSeatItem>)navigationData;
 
                 IsBusy = false;
             }

@@ -319,8 +319,7 @@ namespace BrinoRen.ViewModels
             // unset.
             if (navigationData is ObservableCollection<DepartReturnItem>)
             {
-                var temp = (ObservableCollection<DepartReturnItem>)navigationData;
-                DepartReturnItemList = temp;
+                DepartReturnItemList = (ObservableCollection<DepartReturnItem>)navigationData;
                 // A single item means one way; any other count is treated as two way. IsTwoWay
                 // must be set before Refresh, because ChangeTabColor reads it when the visibility
                 // flags change.
@@ -346,11 +345,10 @@ namespace BrinoRen.ViewModels
             IsLostConnection = false;
 
             var connectionChecker = Xamarin.Forms.DependencyService.Get<ICheckConnection>(DependencyFetchTarget.GlobalInstance);
-            var v = connectionChecker.CheckConnectivity();
 
             // With no connection, no request is made, both lists stay empty, and the page is
             // flagged as lost connection.
-            if (v)
+            if (connectionChecker.CheckConnectivity())
             {
                 // The invariant culture keeps the month abbreviation in English whatever the
                 // device language is. The same date is sent as both the start and the end of the
@@ -481,8 +479,7 @@ namespace BrinoRen.ViewModels
                 return;
             IsBusy = true;
             var connectionChecker = Xamarin.Forms.DependencyService.Get<ICheckConnection>(DependencyFetchTarget.GlobalInstance);
-            var v = connectionChecker.CheckConnectivity();
-            if (v)
+            if (connectionChecker.CheckConnectivity())
             {
                 // Validate sets ErrorMessage1, and on two-way bookings ErrorMessage2, before the
                 // checks below read them. A message that is still null only occurs for the unused

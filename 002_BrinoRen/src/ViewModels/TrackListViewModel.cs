@@ -162,8 +162,7 @@ namespace BrinoRen.ViewModels
         {
             if (navigationData is ObservableCollection<TrackViewModel.PastTravelerData>)
             {
-                var returnRuno = (ObservableCollection<TrackViewModel.PastTravelerData>)(navigationData);
-                TravelerReturnItemList = returnRuno;
+                TravelerReturnItemList = (ObservableCollection<TrackViewModel.PastTravelerData>)navigationData;
                 await Refresh();
             }
         }
@@ -249,7 +248,7 @@ namespace BrinoRen.ViewModels
                     //Get Vehicle NO
                     TripVehicleNo = SelectedTrip.VehicleRegNo;
 
-                    var responseMsg = await _client.GetStringAsync(Url_Login); //Login
+                    await _client.GetStringAsync(Url_Login); //Login
                     var responseMsg2 = await _client.GetStringAsync(Url_GetData); // GetDateInfo
 
                     SystemNo = null;

@@ -275,7 +275,7 @@ namespace BrinoRen.Views
                 VerticalOptions = LayoutOptions.FillAndExpand,
                 SeparatorColor = CreateSeparatorColor()
             };
-            tripList.SetBinding(ItemsView<Cell>.ItemsSourceProperty, tripsPath);
+            tripList.SetBinding(ListView.ItemsSourceProperty, tripsPath);
             // TwoWay, so a selection in the list is written back to the view model's selected
             // trip.
             tripList.SetBinding(ListView.SelectedItemProperty, new Binding(selectedTripPath, BindingMode.TwoWay));
@@ -323,7 +323,7 @@ namespace BrinoRen.Views
         private static string Translate(string key)
         {
             // ProvideValue receives a null service provider, so the extension must not need one.
-            return (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
+            return (string)new TranslateExtension { Text = key }.ProvideValue(null);
         }
 
         /// <summary>

@@ -23,12 +23,11 @@ namespace BrinoRen.Views
             {
                 // The factory runs once per created cell, so each row gets its own CustomViewCell
                 // and TicketItemTemplate instance.
-                var cell = new CustomViewCell
+                return new CustomViewCell
                 {
                     SelectedBackgroundColor = (Color)FindStaticResource("PrimaryColor"),
                     View = new TicketItemTemplate()
                 };
-                return cell;
             });
         }
 
