@@ -23,7 +23,7 @@ namespace BrinoRen.ViewModels
     public class PurchaseSeatViewModel : ViewModelBase
     {
         private readonly ISearchTripService _searchTripService;
-        private readonly IGetSeatTemplateService _getSeatTemplate;
+        private readonly IGetSeatTemplateService _getSeatTemplateService;
         private ObservableCollection<DepartReturnTripItem> _departReturnTripItemList;
         private SeatTemplateList _baseSeatTemplateList;
         private SearchTripInfo _searchTripInfo1;
@@ -73,7 +73,7 @@ namespace BrinoRen.ViewModels
             IGetSeatTemplateService getSeatTemplateService)
         {
             _searchTripService = searchTripService;
-            _getSeatTemplate = getSeatTemplateService;
+            _getSeatTemplateService = getSeatTemplateService;
 
             // MainColor is the highlight colour that ChangeTabColor and ChangeInfantColor assign.
             MainColor = Color.FromHex("#84FFFF");
@@ -565,7 +565,7 @@ namespace BrinoRen.ViewModels
             {
                 // The template list is loaded before any trip because FindMatchSeat searches
                 // BaseSeatTemplate when the layouts are set.
-                BaseSeatTemplateList = await _getSeatTemplate.GetSeatTemplateAsync();
+                BaseSeatTemplateList = await _getSeatTemplateService.GetSeatTemplateAsync();
                 // A Status of "0" marks success throughout this class; any other value goes to
                 // ExtractError.
                 if (BaseSeatTemplateList.Status == "0")
@@ -932,11 +932,11 @@ namespace BrinoRen.ViewModels
             // When no code matches, this falls back to an empty template rather than null, so
             // callers always get an object. If codes repeat, the first match wins.
             SeatTemplate result = new SeatTemplate();
-            foreach (SeatTemplate i in BaseSeatTemplate)
+            foreach (SeatTemplate template in BaseSeatTemplate)
             {
-                if (i.SeatTemplateCode == templateCode)
+                if (template.SeatTemplateCode == templateCode)
                 {
-                    result = i;
+                    result = template;
                     break;
                 }
             }

@@ -365,10 +365,10 @@ namespace BrinoRen.ViewModels
                     {
                         // Only trips whose from and to codes match the chosen route are kept.
                         // Other trips in the response are dropped.
-                        foreach (var v1 in BaseTripList1.TripInfo)
+                        foreach (var trip in BaseTripList1.TripInfo)
                         {
-                            if (v1.LocationFrom == DepartReturnItemList[0].Depart.LocationCode && v1.LocationTo == DepartReturnItemList[0].Return.LocationCode)
-                                TripList1.Add(v1);
+                            if (trip.LocationFrom == DepartReturnItemList[0].Depart.LocationCode && trip.LocationTo == DepartReturnItemList[0].Return.LocationCode)
+                                TripList1.Add(trip);
                         }
                     }
                     else
@@ -387,10 +387,10 @@ namespace BrinoRen.ViewModels
                         DepartReturnItemList[0].Return.LocationCode);
                     if (BaseTripList1.Status == "0")
                     {
-                        foreach (var v1 in BaseTripList1.TripInfo)
+                        foreach (var trip in BaseTripList1.TripInfo)
                         {
-                            if (v1.LocationFrom == DepartReturnItemList[0].Depart.LocationCode && v1.LocationTo == DepartReturnItemList[0].Return.LocationCode)
-                                TripList1.Add(v1);
+                            if (trip.LocationFrom == DepartReturnItemList[0].Depart.LocationCode && trip.LocationTo == DepartReturnItemList[0].Return.LocationCode)
+                                TripList1.Add(trip);
                         }
 
                         // The return leg is only requested after the outbound request succeeds. If
@@ -403,10 +403,10 @@ namespace BrinoRen.ViewModels
                         DepartReturnItemList[1].Return.LocationCode);
                         if (BaseTripList2.Status == "0")
                         {
-                            foreach (var v1 in BaseTripList2.TripInfo)
+                            foreach (var trip in BaseTripList2.TripInfo)
                             {
-                                if (v1.LocationFrom == DepartReturnItemList[1].Depart.LocationCode && v1.LocationTo == DepartReturnItemList[1].Return.LocationCode)
-                                    TripList2.Add(v1);
+                                if (trip.LocationFrom == DepartReturnItemList[1].Depart.LocationCode && trip.LocationTo == DepartReturnItemList[1].Return.LocationCode)
+                                    TripList2.Add(trip);
                             }
                         }
                         else
@@ -629,11 +629,11 @@ namespace BrinoRen.ViewModels
         /// </summary>
         private bool Validate()
         {
-            var v1 = CheckAvailable1();
-            bool v2 = true;
+            var isDepartValid = CheckAvailable1();
+            bool isReturnValid = true;
             if (IsTwoWay)
-                v2 = CheckAvailable2();
-            return v1 && v2;
+                isReturnValid = CheckAvailable2();
+            return isDepartValid && isReturnValid;
         }
 
         #endregion Private Methods

@@ -94,8 +94,8 @@ namespace BrinoRen.ViewModels
 
             //Additional
             MainColor = Color.FromHex("#84FFFF");
-            AdultList = InitializeCountAsync();
-            ChildList = InitializeCountAsync();
+            AdultList = InitializeCountList();
+            ChildList = InitializeCountList();
             // The setter rebuilds InfantList. InfantMultiplier is still 0 here, so the only infant
             // choice is 0.
             AdultCount = 0;
@@ -608,7 +608,7 @@ namespace BrinoRen.ViewModels
         /// Builds the choices 0 to 9. It is used for both adults and children, so a picker index
         /// equals its value.
         /// </summary>
-        private ObservableCollection<int> InitializeCountAsync()
+        private ObservableCollection<int> InitializeCountList()
         {
             ObservableCollection<int> tempCountList = new ObservableCollection<int>();
             for (int i = 0; i < 10; i++)

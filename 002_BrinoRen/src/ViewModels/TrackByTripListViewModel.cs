@@ -84,24 +84,24 @@ namespace BrinoRen.ViewModels
 
             if (DependencyService.Get<ICheckConnection>().CheckConnectivity())
             {
-                TrackVehiclesList Item = await _getTrackListService.GetTrackListAsync(PastTrackByTripInfo[0].DepartDate, PastTrackByTripInfo[0].Depart.LocationCode, PastTrackByTripInfo[0].Return.LocationCode);
-                if (Item.Status == "0")
+                TrackVehiclesList trackList = await _getTrackListService.GetTrackListAsync(PastTrackByTripInfo[0].DepartDate, PastTrackByTripInfo[0].Depart.LocationCode, PastTrackByTripInfo[0].Return.LocationCode);
+                if (trackList.Status == "0")
                 {
-                    foreach (var vtemp in Item.TrackVehiclesInfoList)
+                    foreach (var vehicle in trackList.TrackVehiclesInfoList)
                     {
-                        TrackVehiclesListInfoDetails.Add(vtemp);
+                        TrackVehiclesListInfoDetails.Add(vehicle);
                     }
                 }
                 else
                 {
-                    await ExtractError(Item.Status, Item.Message);
+                    await ExtractError(trackList.Status, trackList.Message);
                 }
 
                 //Get GPSPassword
-                GPSPasswordInfo GetGPSPassword = await _getGPSPasswordService.GetGPSPasswordAsync();
-                if (GetGPSPassword.Status == "0")
+                GPSPasswordInfo gpsPassword = await _getGPSPasswordService.GetGPSPasswordAsync();
+                if (gpsPassword.Status == "0")
                 {
-                    Password = GetGPSPassword.GPSPassword;
+                    Password = gpsPassword.GPSPassword;
                     try
                     {
                         Url_Login = $"{GlobalSetting.Instance.GpsHandlerEndPoint}?Method=UserLogin&userName=fleetuser&password={Uri.EscapeDataString(Password)}&systemLang=en-us";
@@ -123,7 +123,7 @@ namespace BrinoRen.ViewModels
                 }
                 else 
                 {
-                    await ExtractError(GetGPSPassword.Status, GetGPSPassword.Message);
+                    await ExtractError(gpsPassword.Status, gpsPassword.Message);
                 }
                 //End GPSPassword
             }

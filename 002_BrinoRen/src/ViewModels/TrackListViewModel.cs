@@ -31,7 +31,7 @@ namespace BrinoRen.ViewModels
         private ObservableCollection<TrackViewModel.PastTravelerData> _TravelerReturnItemList;
         private ObservableCollection<ReturnGPSPassword> _ReturnGPSPassworInfo;
         private bool _isLostConnection;
-        private Traveler _tList;
+        private Traveler _traveler;
         private GPSPasswordInfo _gpspassword;
         private IGetTravelerService _getTravelerService;
         private IGetGPSPasswordService _getGPSPasswordService;
@@ -98,10 +98,10 @@ namespace BrinoRen.ViewModels
 
         public Traveler Traveler
         {
-            get => _tList;
+            get => _traveler;
             set
             {
-                _tList = value;
+                _traveler = value;
                 RaisePropertyChanged(() => Traveler);
             }
         }
@@ -205,9 +205,9 @@ namespace BrinoRen.ViewModels
 
                         var responseMsg = await _client.GetStringAsync(Url_Login); //Send Url
 
-                        var JObjobject = JsonConvert.DeserializeObject<gpsPasswordObject>(responseMsg); //Catch Obj
-                        Res = JObjobject.Res;
-                        Desc = JObjobject.Desc;
+                        var gpsPasswordResult = JsonConvert.DeserializeObject<gpsPasswordObject>(responseMsg); //Catch Obj
+                        Res = gpsPasswordResult.Res;
+                        Desc = gpsPasswordResult.Desc;
 
 
                         if (Res == "false")
@@ -249,17 +249,17 @@ namespace BrinoRen.ViewModels
                     TripVehicleNo = SelectedTrip.VehicleRegNo;
 
                     await _client.GetStringAsync(Url_Login); //Login
-                    var responseMsg2 = await _client.GetStringAsync(Url_GetData); // GetDateInfo
+                    var vehicleDataJson = await _client.GetStringAsync(Url_GetData); // GetDateInfo
 
                     SystemNo = null;
-                    var JObj = JsonConvert.DeserializeObject<TrackObject2>(responseMsg2);
-                    foreach (var item in JObj.Result)
+                    var vehicleData = JsonConvert.DeserializeObject<TrackObject2>(vehicleDataJson);
+                    foreach (var item in vehicleData.Result)
                     {
-                        foreach (var items in item.Vehicles)
+                        foreach (var vehicle in item.Vehicles)
                         {
-                            if (TripVehicleNo == items.VehNoF.Substring(0, Math.Min(7, items.VehNoF.Length)))
+                            if (TripVehicleNo == vehicle.VehNoF.Substring(0, Math.Min(7, vehicle.VehNoF.Length)))
                             {
-                                SystemNo = items.SystemNo;
+                                SystemNo = vehicle.SystemNo;
                                 break;
                             }
                         }
@@ -268,16 +268,16 @@ namespace BrinoRen.ViewModels
 
                     if (SystemNo != null)
                     {
-                        var GetDataUrl = GlobalSetting.Instance.GpsHandlerEndPoint + "?Method=GetVehicleLocation&systemNo=" + SystemNo;
+                        var vehicleLocationUrl = GlobalSetting.Instance.GpsHandlerEndPoint + "?Method=GetVehicleLocation&systemNo=" + SystemNo;
 
-                        var responseMsg3 = await _client.GetStringAsync(GetDataUrl);//SystemNo
+                        var vehicleLocationJson = await _client.GetStringAsync(vehicleLocationUrl);//SystemNo
 
-                        var JObj1 = JsonConvert.DeserializeObject<TrackViewModel.TrackObject>(responseMsg3);
+                        var vehicleLocation = JsonConvert.DeserializeObject<TrackViewModel.TrackObject>(vehicleLocationJson);
 
-                        if (JObj1.Result?.Count > 0)
+                        if (vehicleLocation.Result?.Count > 0)
                         {
-                            Latitude = JObj1.Result[0].Latitude;
-                            Longitude = JObj1.Result[0].Longitude;
+                            Latitude = vehicleLocation.Result[0].Latitude;
+                            Longitude = vehicleLocation.Result[0].Longitude;
 
                             Device.OpenUri(new Uri("https://www.google.com/maps/search/?api=1&query=" + Latitude + "," + Longitude));
                         }

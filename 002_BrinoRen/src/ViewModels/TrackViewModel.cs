@@ -34,7 +34,7 @@ namespace BrinoRen.ViewModels
         /// </summary>
         public ObservableCollection<RootObject> Employees;
 
-        Traveler _tList;
+        Traveler _traveler;
         DateTime _YesterdayDate;
         DateTime _TomorrowDate;
         DateTime _TodayDate;
@@ -147,10 +147,10 @@ namespace BrinoRen.ViewModels
 
         public Traveler Traveler
         {
-            get { return _tList; }
+            get { return _traveler; }
             set
             {
-                _tList = value;
+                _traveler = value;
                 RaisePropertyChanged(() => Traveler);
             }
         }

@@ -27,26 +27,26 @@ namespace BrinoRen.Views
 
             MessagingCenter.Subscribe<ContactDetailViewModel, List<string>>(this, MessageKeys.SetTel, (sender, args) =>
             {
-                List<Label> addressLabelList = new List<Label>();
+                List<Label> telLabelList = new List<Label>();
                 for (int i = 0; i < args.Count; i++)
                 {
-                    addressLabelList.Add(new Label()
+                    telLabelList.Add(new Label()
                     {
                         Text = args[i],
                         TextColor = Color.Blue
                     });
-                    var command = new TapGestureRecognizer();
+                    var dialTap = new TapGestureRecognizer();
                     // DialCommand resolves against the binding context the recognizer inherits
                     // from the label.
-                    command.SetBinding(TapGestureRecognizer.CommandProperty, "DialCommand");
+                    dialTap.SetBinding(TapGestureRecognizer.CommandProperty, "DialCommand");
                     // CommandParameter is bound to this label's own Text, so a tap passes the
                     // shown number to DialCommand.
-                    command.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding { Source = addressLabelList[i], Path = "Text" });
-                    addressLabelList[i].GestureRecognizers.Add(command);
+                    dialTap.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding { Source = telLabelList[i], Path = "Text" });
+                    telLabelList[i].GestureRecognizers.Add(dialTap);
 
                     // Numbers follow the call icon in one horizontal row; an empty list leaves the
                     // icon alone.
-                    telLayout.Children.Add(addressLabelList[i]);
+                    telLayout.Children.Add(telLabelList[i]);
                 }
             });
 

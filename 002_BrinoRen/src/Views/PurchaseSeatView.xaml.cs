@@ -167,7 +167,7 @@ namespace BrinoRen.Views
             }
             // These keys are what the command receives, not the displayed seat names. For example,
             // Buttons[8, 0] shows SeatName[8, 0] but passes "RC_0901".
-            string[,] Name = new string[12, 4]{
+            string[,] SeatId = new string[12, 4]{
                         { "RC_0101", "RC_0102", "RC_0103", "RC_0104"},
                         { "RC_0201", "RC_0202", "RC_0203", "RC_0204"},
                         { "RC_0301", "RC_0302", "RC_0303", "RC_0304"},
@@ -217,7 +217,7 @@ namespace BrinoRen.Views
 
                             // A binding with a string Source and no path yields the string itself,
                             // so the parameter is the fixed key for this cell.
-                            Buttons[i, j].SetBinding(Button.CommandParameterProperty, new Binding { Source = Name[i, j] });
+                            Buttons[i, j].SetBinding(Button.CommandParameterProperty, new Binding { Source = SeatId[i, j] });
                             // Each tap both runs the bound command and raises Clicked. The command
                             // therefore fires on deselecting taps too, and the page logic must
                             // track toggling itself.

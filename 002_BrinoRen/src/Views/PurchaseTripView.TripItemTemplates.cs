@@ -16,15 +16,15 @@ namespace BrinoRen.Views
 		{
 			public object[] parentValues;
 			public PurchaseTripView root;
-			public virtual object LoadDataTemplate() => root.CreateFirstTripItemTemplate().CreateContent();
+			public virtual object LoadDataTemplate() => root.CreateDepartTripItemTemplate().CreateContent();
 		}
 
 		private class ReturnTripTemplate : DepartTripTemplate
 		{
-			public override object LoadDataTemplate() => root.CreateSecondTripItemTemplate().CreateContent();
+			public override object LoadDataTemplate() => root.CreateReturnTripItemTemplate().CreateContent();
 		}
 
-		private DataTemplate CreateFirstTripItemTemplate()
+		private DataTemplate CreateDepartTripItemTemplate()
 		{
 			// The factory runs once per cell, so each row gets its own layout instance.
 			return new DataTemplate(() => new CustomViewCell
@@ -34,7 +34,7 @@ namespace BrinoRen.Views
 			});
 		}
 
-		private DataTemplate CreateSecondTripItemTemplate()
+		private DataTemplate CreateReturnTripItemTemplate()
 		{
 			return new DataTemplate(() => new CustomViewCell
 			{

@@ -56,9 +56,9 @@ namespace BrinoRen.ViewModels.Base
             
             // A UnaryExpression body shows up when the member is converted, for example boxed to
             // object, so the member is taken from its operand instead.
-            if (lambdaExpression.Body is UnaryExpression lambda)
+            if (lambdaExpression.Body is UnaryExpression unaryExpression)
             {
-                member = ((MemberExpression)lambda.Operand).Member;
+                member = ((MemberExpression)unaryExpression.Operand).Member;
             }
             else
             {
